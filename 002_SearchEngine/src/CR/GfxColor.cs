@@ -1,0 +1,7 @@
+namespace Zallavio.Text.PDF.Accurate
+{
+    internal class GfxColor
+    {
+        public int[] c = new int[32];
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace FilterErrors
+{
+    class FilterException : Exception
+    {
+        public FilterException() { }
+    }
+}

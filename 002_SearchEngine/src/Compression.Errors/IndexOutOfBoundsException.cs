@@ -1,0 +1,11 @@
+namespace Compression.Errors
+{
+	using System;
+
+	internal class DecompressionException : Exception
+	{
+		public DecompressionException()
+		{
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Support
+{
+	class ConstantsHolder
+	{
+	}
+}

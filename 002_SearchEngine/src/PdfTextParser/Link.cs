@@ -1,0 +1,6 @@
+namespace Zallavio.Text.PDF.Accurate
+{
+    internal class Link
+    {
+    }
+}

@@ -1,0 +1,15 @@
+#region
+using System;
+
+#endregion
+
+namespace Zallavio.SearchEngine.Index
+{
+    public class CommunityIndexLimitExceededException : ApplicationException
+    {
+        public CommunityIndexLimitExceededException(string message)
+            : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace Zallavio.SearchEngine.Search
+{
+    [DataContract]
+    public class LiveDataCollection : List<LiveDataSample>
+    {
+        private LiveDataCollection() : base()
+        {
+        }
+
+        public LiveDataCollection(int capacity) : base(capacity)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections;
+using System.Data;
+using Zallavio.SearchEngine;
+using Zallavio.SearchEngine.DataAccess;
+using Zallavio.SearchEngine.Documents;
+
+namespace Documents
+{
+    class DataRowDocument : Document
+    {
+        public DataRowDocument(DataRow row, DocumentRecord record, Configuration configuration, ArrayList fields) : base(record, configuration)
+        {
+            stream = Reader.G79rpkWVWP(row, fields, configuration);
+        }
+    }
+}

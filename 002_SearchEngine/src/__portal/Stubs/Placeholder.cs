@@ -1,0 +1,9 @@
+namespace Stubs
+{
+    internal class Placeholder
+    {
+        public Placeholder()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zallavio.SearchEngine.Web
+{
+	class NamespaceDoc
+	{
+		public NamespaceDoc()
+		{
+		}
+	}
+}

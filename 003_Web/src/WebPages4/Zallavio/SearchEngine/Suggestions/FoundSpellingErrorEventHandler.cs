@@ -1,0 +1,4 @@
+namespace Zallavio.SearchEngine.Suggestions
+{
+    public delegate void FoundSpellingErrorEventHandler(object sender, FoundSpellingErrorEventArgs e);
+}

@@ -1,0 +1,11 @@
+namespace Zallavio.SearchEngine.Suggestions
+{
+    public enum SpellingSuggestionSource
+    {
+        FromEventOnly,
+        PresetDictionary,
+        SearchLexicon,
+        PresetDictionaryAndOptionalSearchLexicon,
+        PresetDictionaryAndSearchLexicon
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zallavio.SearchEngine.Web
+{
+    public enum CacheItemPriority
+    {
+        AboveNormal,
+        NotRemovable,
+    }
+}

@@ -1,0 +1,4 @@
+namespace Zallavio.SearchEngine.Web
+{
+    public delegate void CacheItemRemovedCallback(string key, object value, CacheItemRemovedReason reason);
+}

@@ -1,0 +1,8 @@
+namespace Zallavio.SearchEngine.Web
+{
+    public enum CacheItemRemovedReason
+    {
+        DependencyChanged,
+        Removed,
+    }
+}

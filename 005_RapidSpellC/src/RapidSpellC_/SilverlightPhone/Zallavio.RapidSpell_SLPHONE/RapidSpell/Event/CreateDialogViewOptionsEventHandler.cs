@@ -1,0 +1,4 @@
+namespace Zallavio.RapidSpell.Event
+{
+    public delegate void CreateDialogViewOptionsEventHandler(object sender, CreateDialogViewOptionsEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Zallavio.RapidSpell.Event
+{
+    public delegate void CreateDialogViewUserDictionaryEditEventHandler(object sender, CreateDialogViewUserDictionaryEditEventArgs e);
+}

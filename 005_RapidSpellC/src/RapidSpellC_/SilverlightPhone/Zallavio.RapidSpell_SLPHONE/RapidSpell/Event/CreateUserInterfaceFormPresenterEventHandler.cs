@@ -1,0 +1,4 @@
+namespace Zallavio.RapidSpell.Event
+{
+    public delegate void CreateUserInterfaceFormPresenterEventHandler(object s, CreateUserInterfaceFormPresenterEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Zallavio.RapidSpell.Options
+{
+    public delegate void UserDictionaryEditEventHandler(object s, UserDictionaryEditEventArgs e);
+}
