@@ -1,1 +1,1 @@
-using Zallavio.SearchEngine.License; namespace Zallavio.SearchEngine.DataAccess.IndexableSourceRecords { public class AllIndexableSourceRecords : IndexableSourceRecord { public AllIndexableSourceRecords() {Location = StringTable.StringLookup.GetString(-1030420175^-1030387509); } } }
+namespace Zallavio.SearchEngine.DataAccess.IndexableSourceRecords { public class AllIndexableSourceRecords : IndexableSourceRecord { public AllIndexableSourceRecords() {Location = "All"; } } }

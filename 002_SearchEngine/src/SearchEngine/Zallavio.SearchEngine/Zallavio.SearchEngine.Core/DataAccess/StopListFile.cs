@@ -57,8 +57,9 @@ namespace Zallavio.SearchEngine.DataAccess
                         {
                             string line;
                             while ((line = file.ReadLine()) != null)
-                                config.StopWords.Add(line);
+                                config.StopWords.Add(line.Trim().ToLowerInvariant());
                         }
+                        config.StopWords.Sort();
                     }
                 }
             }
