@@ -173,7 +173,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources.AddSource
 
                 if ((thisIndexableSource.SourceType == SourceType.Website && 
                     !Uri.IsWellFormedUriString(((WebsiteBasedIndexableSourceRecord)thisIndexableSource).GetWebsiteStartUrl(), UriKind.Absolute)) ||
-                    (thisIndexableSource.SourceType == SourceType.FileSystem && 
+                    (thisIndexableSource.SourceType == SourceType.FileSystemDocumentStore && 
                     !Uri.IsWellFormedUriString(((FileSystemFolderBasedSourceRecord)thisIndexableSource).GetVirtualPath(), UriKind.Absolute))){
 
                     System.Windows.Forms.MessageBox.Show(addForm,

@@ -8,6 +8,7 @@ using Zallavio.SearchEngine.Index;
 using Zallavio.SearchEngine.Search;
 using System.Data;
 using Zallavio.SearchEngine.DataAccess;
+using IndexableSourceRecords = Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
 using System.Collections;
 using System.Collections.Generic;
 using System.Net;
