@@ -40,7 +40,7 @@ namespace Zallavio.SearchEngine.Documents
 
 		private bool IsWantedEntry( string entryName )
 		{
-			if ( entryName == StringTable.StringLookup.oCI5palCjwQ(-557924822 ^ -557961550)) return true;
+			if ( entryName == "content.xml") return true;
 			return false;
 		}
 	}

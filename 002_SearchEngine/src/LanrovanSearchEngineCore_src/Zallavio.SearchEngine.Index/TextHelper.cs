@@ -4,15 +4,15 @@ using System.Text;
 using Zallavio.SearchEngine;
 
 #nullable disable
-namespace TextUtilities
+namespace Zallavio.SearchEngine.Index
 {
-  internal class TextHelper
+  internal class Text
   {
     internal static bool IsNumber(string text)
     {
-      bool flag = true;
+      bool flag = text.Length > 0;
       int index = 0;
-      if (text[index] == '-')
+      if (flag && text[index] == '-')
         ++index;
       for (; flag && index < text.Length; ++index)
         flag &= char.IsDigit(text[index]) || text[index] == '.';
@@ -21,7 +21,7 @@ namespace TextUtilities
       return flag;
     }
 
-    internal static bool IsStopWord(string word, Configuration configuration)
+    internal static bool IsInStopList(string word, Configuration configuration)
     {
       return configuration.StopWords.BinarySearch(word.ToLower()) >= 0;
     }

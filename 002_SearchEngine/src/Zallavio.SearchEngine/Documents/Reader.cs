@@ -10,7 +10,7 @@ namespace Documents
     {
         public DataRowDocument(DataRow row, DocumentRecord record, Configuration configuration, ArrayList fields) : base(record, configuration)
         {
-            stream = Reader.G79rpkWVWP(row, fields, configuration);
+            stream = Reader.GetStream(row, fields, configuration);
         }
     }
 }

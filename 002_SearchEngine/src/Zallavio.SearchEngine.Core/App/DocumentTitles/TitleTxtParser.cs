@@ -20,7 +20,7 @@ namespace App.DocumentTitles
         internal DocumentText ReadWithTitle(string title, string text, Document document, Encoding encoding)
         {
             if ((object)title == null) title = "";
-            titleText = title.ToLower() + StringTable.StringLookup.oCI5palCjwQ(unchecked(1347148247 - -337286841) ^ 1684425172);
+            titleText = title.ToLower() + " ";
             combinedText = titleText + text;
             return Read(combinedText, document, encoding);
         }

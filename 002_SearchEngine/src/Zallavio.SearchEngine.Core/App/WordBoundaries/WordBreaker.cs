@@ -27,8 +27,8 @@ namespace App.WordBoundaries
             useUnicodeWordRules = true;
             breakOnHyphen = false;
             apostropheMode = ApostropheModeOff;
-            NonBreakingChars = config.WordNonBreakingCharacters.Replace(StringTable.StringLookup.oCI5palCjwQ(~61438926 ^ -61424267), "").ToCharArray(); //Characters within a word that do not implicate that a new word is starting
-            BreakingChars = config.WordBreakingCharacters.Replace(StringTable.StringLookup.oCI5palCjwQ(-1168791850 >> 2 ^ -292204303), "").ToCharArray();
+            NonBreakingChars = config.WordNonBreakingCharacters.Replace(" ", "").ToCharArray(); //Characters within a word that do not implicate that a new word is starting
+            BreakingChars = config.WordBreakingCharacters.Replace(" ", "").ToCharArray();
         }
 
         public virtual void Reset()
@@ -91,7 +91,7 @@ namespace App.WordBoundaries
         /// <returns>the index of the end of the run</returns>
         public virtual int FindNextBoundary(int a)
         {
-            if (a < 0 || a > Text.Length) throw new ArgumentOutOfRangeException(StringTable.StringLookup.oCI5palCjwQ(unchecked(-764463824 - 350797695) ^ -1115251589) + a + StringTable.StringLookup.oCI5palCjwQ(~61438926 ^ -61444653));
+            if (a < 0 || a > Text.Length) throw new ArgumentOutOfRangeException("Position (" + a + ") is outside the text.");
             currentCharacterIndex = a;
             bool currentIsWord = IsWordCharacter(currentCharacterIndex);
             while (currentCharacterIndex < Text.Length
@@ -111,7 +111,7 @@ namespace App.WordBoundaries
         /// <returns>the index of the start of the run</returns>
         public virtual int FindPreviousBoundary(int a)
         {
-            if (a < 0 || a > Text.Length) throw new ArgumentOutOfRangeException(StringTable.StringLookup.oCI5palCjwQ(unchecked(1160932952 - -1594350224) ^ -1539661062) + a + StringTable.StringLookup.oCI5palCjwQ(1863265955 ^ 1863304351));
+            if (a < 0 || a > Text.Length) throw new ArgumentOutOfRangeException("Previous position (" + a + ") is outside the text.");
             if (a == 0) return -1;
             currentCharacterIndex = a - 1;
             bool currentIsWord = IsWordCharacter(currentCharacterIndex);
@@ -167,7 +167,7 @@ namespace App.WordBoundaries
         /// <param name="a">the index to query</param>
         public virtual bool IsBoundaryAt(int a)
         {
-            if (a < 0 || a > Text.Length) throw new ArgumentOutOfRangeException(StringTable.StringLookup.oCI5palCjwQ(unchecked(-(-1099910140)) ^ 1099932048) + a + StringTable.StringLookup.oCI5palCjwQ(140555807 >> 5 ^ 4452096) + Text.Length);
+            if (a < 0 || a > Text.Length) throw new ArgumentOutOfRangeException("Position to test for a boundary " + a + " is outside the text of length " + Text.Length);
             if ((a == 0 || a == Text.Length))
             {
                 return true;

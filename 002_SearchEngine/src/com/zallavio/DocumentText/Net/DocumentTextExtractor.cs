@@ -3,7 +3,7 @@ using System.Xml;
 using System.Text;
 using System.IO;
 
-namespace DocumentText 
+namespace DocumentTextExtraction
 {
   class DocumentTextExtractor
   {
@@ -83,7 +83,7 @@ namespace DocumentText
 
           if (node != null)
           {
-            string contentType = ((XmlElement) node).GetAttribute("ContentType");
+            string contentType = ((XmlElement) node).GetAttribute("PartName");
 
             return contentType.TrimStart(new char[] {'/'});
 
@@ -115,7 +115,7 @@ namespace DocumentText
             entry.GetName().IndexOf("header") <= -1 &&
             entry.GetName().IndexOf("footer") <= -1 &&
             entry.GetName().IndexOf("comments.xml") <= -1
-            && entry.GetName().IndexOf("header") <= -1)
+            && entry.GetName().IndexOf("footnotes.xml") <= -1)
         {
           continue;
         }
@@ -139,7 +139,7 @@ namespace DocumentText
           node = xmlDoc.DocumentElement.SelectSingleNode(grabTag(entry.GetName()), nsMgr);
         }
 
-        if (node == null) return string.Empty;
+        if (node == null) continue;
 
         stringBuilder.Append(buildString(node));
         stringBuilder.Append(System.Environment.NewLine);
@@ -202,11 +202,16 @@ namespace DocumentText
 
             break;
           case "delText":
-          case "tab":
+          case "br":
+          case "cr":
             sb.Append(System.Environment.NewLine);
             break;
-          case "b":
+          case "tab":
             sb.Append("\t");
+            break;
+          case "p":
+            sb.Append(buildString(node2));
+            sb.Append(System.Environment.NewLine);
             break;
           case "body":
             sb.Append(buildString(node2));
