@@ -45,7 +45,7 @@ namespace InstallAction
         {
             //chop off trailing slash
             string programFiles = Context.Parameters["PROGRAMFILES"].ToString();
-            if (programFiles.EndsWith(@"\\"))
+            if (programFiles.EndsWith(@"\"))
             {
                 programFiles = programFiles.Substring(0, programFiles.Length - 1);
             }
