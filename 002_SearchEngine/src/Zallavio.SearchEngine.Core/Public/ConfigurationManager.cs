@@ -13,7 +13,7 @@ namespace Zallavio.SearchEngine
     public class ConfigurationManager
     {
         internal const string fileName = "configuration.xml";
-        private const string versionElement = "IndexVersion";
+        internal const string versionElement = "IndexVersion";
         private readonly string indexDirectory;
 
         public ConfigurationManager(string indexDirectory)

@@ -8,7 +8,8 @@ namespace Zallavio.SearchEngine.DataAccess
 {
     /// <summary>
     /// A table of category records kept as an XML file in the index directory (location.xml, content.xml, securityGroup.xml).
-    /// Holds the default record (ID 1) from the start.
+    /// Holds the default record (ID 1) from the start. Records go in and come out as copies, so a record is only
+    /// changed in the table through Update.
     /// </summary>
     public abstract class XmlCategoryTable
     {
@@ -64,7 +65,22 @@ namespace Zallavio.SearchEngine.DataAccess
             doc.Save(file);
         }
 
-        protected object Find(int id)
+        private object Copy(object record)
+        {
+            return record == null ? null : CreateRecord(GetID(record), GetName(record), GetRoot(record));
+        }
+
+        protected object Get(int id)
+        {
+            return Copy(Find(id));
+        }
+
+        protected object Get(string name)
+        {
+            return Copy(Find(name));
+        }
+
+        private object Find(int id)
         {
             lock (records)
             {
@@ -75,7 +91,7 @@ namespace Zallavio.SearchEngine.DataAccess
             return null;
         }
 
-        protected object Find(string name)
+        private object Find(string name)
         {
             if (name == null)
                 return null;
@@ -101,7 +117,7 @@ namespace Zallavio.SearchEngine.DataAccess
                 if (id + 1 > maxID)
                     throw new InvalidOperationException("No more than " + maxID + " records can be added to " + Path.GetFileName(file) + ".");
                 SetID(record, id + 1);
-                records.Add(record);
+                records.Add(Copy(record));
             }
             Save();
             return true;
@@ -116,7 +132,7 @@ namespace Zallavio.SearchEngine.DataAccess
                 object sameName = Find(GetName(record));
                 if (existing == null || (sameName != null && sameName != existing))
                     return false;
-                records[records.IndexOf(existing)] = record;
+                records[records.IndexOf(existing)] = Copy(record);
             }
             Save();
             return true;
@@ -155,14 +171,17 @@ namespace Zallavio.SearchEngine.DataAccess
                     }
                 }
             }
-            return best;
+            return Copy(best);
         }
 
         internal ArrayList GetAll()
         {
             lock (records)
             {
-                return new ArrayList(records);
+                ArrayList list = new ArrayList(records.Count);
+                foreach (object record in records)
+                    list.Add(Copy(record));
+                return list;
             }
         }
     }
@@ -176,12 +195,12 @@ namespace Zallavio.SearchEngine.DataAccess
 
         public LocationCategoryRecord GetLocationCategoryRecordFromID(short id)
         {
-            return Find(id) as LocationCategoryRecord;
+            return Get(id) as LocationCategoryRecord;
         }
 
         internal LocationCategoryRecord GetLocationCategoryRecord(string name)
         {
-            return Find(name) as LocationCategoryRecord;
+            return Get(name) as LocationCategoryRecord;
         }
 
         protected override object CreateRecord(int id, string name, string root)
@@ -204,12 +223,12 @@ namespace Zallavio.SearchEngine.DataAccess
 
         public ContentCategoryRecord GetContentCategoryRecordFromID(int id)
         {
-            return Find(id) as ContentCategoryRecord;
+            return Get(id) as ContentCategoryRecord;
         }
 
         internal ContentCategoryRecord GetContentCategoryRecord(string name)
         {
-            return Find(name) as ContentCategoryRecord;
+            return Get(name) as ContentCategoryRecord;
         }
 
         protected override object CreateRecord(int id, string name, string root)
@@ -232,12 +251,12 @@ namespace Zallavio.SearchEngine.DataAccess
 
         public SecurityGroupRecord GetSecurityGroupRecordFromID(int id)
         {
-            return Find(id) as SecurityGroupRecord;
+            return Get(id) as SecurityGroupRecord;
         }
 
         internal SecurityGroupRecord GetSecurityGroupRecord(string name)
         {
-            return Find(name) as SecurityGroupRecord;
+            return Get(name) as SecurityGroupRecord;
         }
 
         protected override object CreateRecord(int id, string name, string root)

@@ -1,0 +1,251 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using System.Text;
+using Xunit;
+using Zallavio.SearchEngine;
+using Zallavio.SearchEngine.DataAccess;
+using Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
+using Zallavio.SearchEngine.Utils;
+
+public class CoreTests : IDisposable
+{
+    private readonly string dir = Path.Combine(Path.GetTempPath(), "coretests-" + Guid.NewGuid().ToString("N"));
+
+    public CoreTests()
+    {
+        Directory.CreateDirectory(dir);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(dir, true);
+    }
+
+    private Configuration NewConfiguration()
+    {
+        Configuration conf = new Configuration();
+        new ConfigurationManager(dir).RetrieveConfiguration(conf);
+        conf.WebProxySet = false;
+        return conf;
+    }
+
+    private class ValueEditor
+    {
+        public object Value { get; set; }
+    }
+
+    [Fact]
+    public void ConfigurationIsSavedToTheIndexDirectoryAndReadBack()
+    {
+        File.WriteAllLines(Path.Combine(dir, "stoplist.txt"), new[] { "The", " and", "AN" });
+        Configuration conf = NewConfiguration();
+        conf.URLCaseSensitive = true;
+        conf.IgnoreBlockBeginPattern = "<!--noindex-->";
+        conf.ServiceRebuildHour = 5;
+        conf.SmtpPassword = SSTCryptographer.Encrypt("secret");
+        new ConfigurationManager(dir).SaveSettings(conf);
+
+        Configuration read = NewConfiguration();
+        Assert.True(read.URLCaseSensitive);
+        Assert.False(read.WebProxySet);
+        Assert.Equal("<!--noindex-->", read.IgnoreBlockBeginPattern);
+        Assert.Equal(5, read.ServiceRebuildHour);
+        Assert.Equal("secret", SSTCryptographer.Decrypt(read.SmtpPassword));
+        Assert.Equal(new[] { "an", "and", "the" }, read.StopWords.ToArray());
+        Assert.True(read.StopWords.BinarySearch("and") >= 0);
+        Assert.True(IndexConvertor.IsIndexFormatCurrent(dir));
+    }
+
+    [Fact]
+    public void NewIndexDirectoryGetsTheDefaultStopListAndCurrentFormat()
+    {
+        Assert.True(IndexConvertor.IsIndexFormatCurrent(dir));
+        Configuration conf = NewConfiguration();
+        Assert.True(File.Exists(Path.Combine(dir, "stoplist.txt")));
+        Assert.Contains("the", conf.StopWords);
+        Assert.Equal(conf.StopWords.Count, Array.IndexOf(conf.StopWords.ToArray(), "with") + 1);
+    }
+
+    [Fact]
+    public void IndexFormatIsTakenFromTheConfigurationFile()
+    {
+        File.WriteAllText(Path.Combine(dir, "configuration.xml"), "<Configuration><Logging>true</Logging></Configuration>");
+        Assert.False(IndexConvertor.IsIndexFormatCurrent(dir));
+        Assert.True(IndexConvertor.Isv2010IndexFormat(dir));
+        File.WriteAllText(Path.Combine(dir, "configuration.xml"), "<Configuration><IndexVersion>2008</IndexVersion></Configuration>");
+        Assert.False(IndexConvertor.IsIndexFormatCurrent(dir));
+        Assert.False(IndexConvertor.Isv2010IndexFormat(dir));
+    }
+
+    [Fact]
+    public void EditorPropertiesAreGroupedByCategory()
+    {
+        Hashtable categories = ConfigurationManager.GetConfigurationProperties();
+        ArrayList indexing = (ArrayList)categories["Indexing"];
+        Assert.Contains(typeof(Configuration).GetProperty("URLCaseSensitive"), indexing.ToArray());
+        foreach (ArrayList props in categories.Values)
+            Assert.DoesNotContain(typeof(Configuration).GetProperty("SmtpPassword"), props.ToArray());
+    }
+
+    [Fact]
+    public void RecordsAreSavedToTheIndexDirectoryAndReadBack()
+    {
+        XmlDataAccess da = new XmlDataAccess(NewConfiguration());
+        Assert.True(da.AddLocation(LocationCategoryRecord.CreateLocationCategoryRecord("Docs", "http://127.0.0.1/docs/")));
+        Assert.True(da.AddContent(ContentCategoryRecord.CreateContentCategoryRecord("Manuals")));
+        Assert.True(da.AddSecurityGroup(SecurityGroupRecord.CreateSecurityGroupRecord("Staff", "http://127.0.0.1/staff/")));
+        IndexableSourceRecord source = IndexableSourceRecordFactory.CreateRecord(SourceType.MSSQL_DB, "Server=.", "SELECT id FROM t", "id", "http://127.0.0.1/{0}", "");
+        da.AddIndexableSourceRecord(source);
+        da.MarkIndexLocked(true);
+
+        XmlDataAccess read = new XmlDataAccess(NewConfiguration());
+        LocationCategoryRecord docs = read.GetLocationCategoryRecord("docs");
+        Assert.Equal(2, docs.ID);
+        Assert.Equal("http://127.0.0.1/docs/", docs.Root);
+        Assert.Equal(docs, read.XmlLocationTable.GetLocationCategoryRecordFromID(2));
+        Assert.Equal("Manuals", read.XmlContentTable.GetContentCategoryRecordFromID(2).Name);
+        Assert.Equal("Staff", read.XmlSecurityGroupTable.GetSecurityGroupRecordFromID(2).Name);
+        Assert.Equal(1, read.GetLocationCategoryRecord("default").ID);
+        IndexableSourceRecord readSource = (IndexableSourceRecord)read.GetIndexableSourceRecords()[0];
+        Assert.Equal(source.ID, readSource.ID);
+        Assert.Equal(SourceType.MSSQL_DB, readSource.SourceType);
+        Assert.Equal("SELECT id FROM t", readSource.Query);
+        Assert.Equal("http://127.0.0.1/{0}", readSource.ResultURL);
+        Assert.True((DateTime.Now - read.LockMarkDateTime()).TotalMinutes < 1);
+        read.MarkIndexLocked(false);
+        Assert.Equal(DateTime.MinValue, read.LockMarkDateTime());
+    }
+
+    [Fact]
+    public void CategoryAndSecurityGroupAreAddedUpdatedAndRemoved()
+    {
+        XmlDataAccess da = new XmlDataAccess(NewConfiguration());
+        SecurityGroupRecord group = SecurityGroupRecord.CreateSecurityGroupRecord("Staff", "");
+        Assert.True(da.AddSecurityGroup(group));
+        Assert.False(da.AddSecurityGroup(SecurityGroupRecord.CreateSecurityGroupRecord("staff", "")));
+        SecurityGroupRecord renamed = SecurityGroupRecord.CreateSecurityGroupRecord("Partners", "http://127.0.0.1/p/");
+        renamed.ID = group.ID;
+        Assert.True(da.UpdateSecurityGroup(renamed));
+        Assert.Null(da.GetSecurityGroupRecord("Staff"));
+        Assert.Equal("http://127.0.0.1/p/", new XmlDataAccess(NewConfiguration()).GetSecurityGroupRecord("Partners").Root);
+        Assert.True(da.RemoveSecurityGroup("Partners"));
+        Assert.Null(new XmlDataAccess(NewConfiguration()).GetSecurityGroupRecord("Partners"));
+
+        ContentCategoryRecord content = ContentCategoryRecord.CreateContentCategoryRecord("News");
+        Assert.True(da.AddContent(content));
+        Assert.True(da.AddContent(ContentCategoryRecord.CreateContentCategoryRecord("Blog")));
+        content.Name = "Blog";
+        Assert.False(da.UpdateContentCategory(content));
+        content.Name = "Press";
+        Assert.True(da.UpdateContentCategory(content));
+        Assert.True(da.RemoveContent("Press"));
+        Assert.False(da.RemoveContent("default"));
+        Assert.Equal(new[] { "default", "Blog" }, Names(new XmlDataAccess(NewConfiguration()).GetContentCategories()));
+    }
+
+    private static string[] Names(ArrayList records)
+    {
+        string[] names = new string[records.Count];
+        for (int i = 0; i < names.Length; i++)
+            names[i] = records[i].ToString();
+        return names;
+    }
+
+    [Fact]
+    public void CategoriesAreAssignedByTheLongestMatchingRoot()
+    {
+        XmlDataAccess da = new XmlDataAccess(NewConfiguration());
+        da.AddLocation(LocationCategoryRecord.CreateLocationCategoryRecord("Site", "http://127.0.0.1/"));
+        da.AddLocation(LocationCategoryRecord.CreateLocationCategoryRecord("Docs", "http://127.0.0.1/docs/"));
+        da.AddSecurityGroup(SecurityGroupRecord.CreateSecurityGroupRecord("Staff", "http://127.0.0.1/DOCS/"));
+        DocumentRecord doc = new DocumentRecord("http://127.0.0.1/docs/a.html");
+
+        Assert.True(da.AutoAssignLocationCategory(doc, true));
+        Assert.Equal("Docs", doc.LocationCategory.Name);
+        Assert.True(da.AutoAssignSecurityGroup(doc, true));
+        Assert.True(doc.SecurityGroups[0].createdToNonDefault);
+        Assert.False(da.AutoAssignSecurityGroup(doc, false));
+        Assert.False(da.AutoAssignContentCategory(doc, false));
+
+        doc.LocationCategory = da.GetLocationCategoryRecord("Site");
+        Assert.False(da.AutoAssignLocationCategory(doc, true));
+        Assert.True(da.AutoAssignLocationCategory(doc, false));
+        Assert.Equal("Docs", doc.LocationCategory.Name);
+    }
+
+    [Fact]
+    public void FactoryCreatesARecordForEachSourceType()
+    {
+        foreach (SourceType type in Enum.GetValues(typeof(SourceType)))
+        {
+            IndexableSourceRecord record = IndexableSourceRecordFactory.CreateRecord(type, "loc", "http://127.0.0.1/files/", "id", "url", null);
+            Assert.Equal(type, record.SourceType);
+            Assert.Equal("loc", record.Location);
+            Assert.Equal("", record.ExtensionData);
+            Assert.NotNull(IndexableSourceFieldsAttribute.GetAttribute(type));
+            Assert.Equal(type != SourceType.Other, IndexableSourceRecordPersistenceAttribute.GetAttribute(type).IsPersisted);
+        }
+        Assert.Equal("loc", ((WebsiteBasedIndexableSourceRecord)IndexableSourceRecordFactory.CreateRecord(SourceType.Website, "loc", "", "", "", "")).GetWebsiteStartUrl());
+        Assert.Equal("http://127.0.0.1/files/", ((FileSystemFolderBasedSourceRecord)IndexableSourceRecordFactory.CreateRecord(SourceType.FileSystemDocumentStore, "loc", "http://127.0.0.1/files/", "", "", "")).GetVirtualPath());
+        Assert.Equal("All", new AllIndexableSourceRecords().Location);
+        Assert.Equal(UnassignedDocuments.DefaultLocationName, new UnassignedDocuments().Location);
+    }
+
+    [Fact]
+    public void ExtensionDataRoundTripsThroughTheEditors()
+    {
+        IndexableSourceRecord record = IndexableSourceRecordFactory.CreateRecord(SourceType.CustomDataSetProvider, "a.dll", "My.Provider", "id", "", "");
+        object data = record.GetExtensionData();
+        PropertyInfo prop = data.GetType().GetProperty("Parameters");
+        Hashtable editors = new Hashtable { { prop, new ValueEditor { Value = new Hashtable { { "Table", "Items" } } } } };
+        record.SetExtensionData(editors);
+
+        IndexableSourceRecord copy = IndexableSourceRecordFactory.CreateRecord(SourceType.CustomDataSetProvider, "", "", "", "", record.ExtensionData);
+        Assert.Equal("Items", ((Hashtable)prop.GetValue(copy.GetExtensionData(), null))["Table"]);
+    }
+
+    [Fact]
+    public void ZipExtractorReturnsChosenEntriesWithOffsetsAndNames()
+    {
+        MemoryStream zip = new MemoryStream();
+        using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+        {
+            foreach (string name in new[] { "content.xml", "styles.xml", "Pictures/a.txt" })
+                using (StreamWriter w = new StreamWriter(archive.CreateEntry(name).Open()))
+                    w.Write("<" + name + ">");
+        }
+        zip.Position = 0;
+        ArrayList offsets = new ArrayList(), names = new ArrayList();
+        Stream output = new ZipExtractor(zip).ExtractFiles(delegate(string n) { return n != "styles.xml"; }, offsets, names);
+        Assert.Equal(new object[] { "content.xml", "Pictures/a.txt" }, names.ToArray());
+        Assert.Equal(new long[] { 13, 29 }, (long[])offsets[1]);
+        Assert.Equal("<content.xml><Pictures/a.txt>", new StreamReader(output).ReadToEnd());
+
+        Assert.Throws<ZipExtractionException>(() => new ZipExtractor(new MemoryStream(Encoding.ASCII.GetBytes("not a zip"))).ExtractFiles(n => true, null));
+    }
+
+    [Fact]
+    public void PluginThatCannotBeLoadedIsReported()
+    {
+        Directory.CreateDirectory(Path.Combine(dir, "plugins"));
+        File.WriteAllText(Path.Combine(dir, "plugins", "broken.dll"), "not an assembly");
+        Configuration conf = NewConfiguration();
+        Assert.False(conf.CentralEventDispatcher.Initialized);
+        Assert.Contains("broken.dll", conf.CentralEventDispatcher.InitializationProblems);
+    }
+
+    [Fact]
+    public void LogKeepsTheNewestEntriesUnderItsMaximumSize()
+    {
+        for (int i = 0; i < 50; i++)
+            Log.WriteLogEntry("Test", "entry " + i, dir, 1000);
+        string file = Directory.GetFiles(dir, "log*.txt")[0];
+        string text = File.ReadAllText(file);
+        Assert.True(new FileInfo(file).Length <= 1000);
+        Assert.Contains("entry 49", text);
+        Assert.DoesNotContain("entry 1" + Environment.NewLine, text);
+    }
+}
