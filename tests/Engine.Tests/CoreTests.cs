@@ -120,6 +120,18 @@ public class CoreTests : IDisposable
     }
 
     [Fact]
+    public void LockKeeperMarksTheIndexLockedUntilReleased()
+    {
+        XmlDataAccess da = new XmlDataAccess(NewConfiguration());
+        IndexLocking.IndexLockKeeper keeper = new IndexLocking.IndexLockKeeper(da);
+        Assert.False(keeper.IsLockHeld());
+        keeper.AcquireLock();
+        Assert.True(new IndexLocking.IndexLockKeeper(new XmlDataAccess(NewConfiguration())).IsLockHeld());
+        keeper.ReleaseLock();
+        Assert.False(keeper.IsLockHeld());
+    }
+
+    [Fact]
     public void CategoryAndSecurityGroupAreAddedUpdatedAndRemoved()
     {
         XmlDataAccess da = new XmlDataAccess(NewConfiguration());
