@@ -8,6 +8,7 @@ using Xunit;
 using Zallavio.SearchEngine;
 using Zallavio.SearchEngine.DataAccess;
 using Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
+using Zallavio.SearchEngine.Events;
 using Zallavio.SearchEngine.Utils;
 
 public class CoreTests : IDisposable
@@ -240,13 +241,21 @@ public class CoreTests : IDisposable
     }
 
     [Fact]
-    public void PluginThatCannotBeLoadedIsReported()
+    public void PluginsOfTheIndexDirectoryGetTheActionsAndLoadProblemsAreReported()
     {
-        Directory.CreateDirectory(Path.Combine(dir, "plugins"));
-        File.WriteAllText(Path.Combine(dir, "plugins", "broken.dll"), "not an assembly");
+        string plugins = Path.Combine(dir, "plugins");
+        Directory.CreateDirectory(plugins);
+        File.WriteAllText(Path.Combine(plugins, "broken.dll"), "not an assembly");
+        File.Copy(typeof(CoreTests).Assembly.Location, Path.Combine(plugins, "Engine.Tests.dll"));
         Configuration conf = NewConfiguration();
         Assert.False(conf.CentralEventDispatcher.Initialized);
         Assert.Contains("broken.dll", conf.CentralEventDispatcher.InitializationProblems);
+
+        CentralizedInternalEventNotifier notifier = new CentralizedInternalEventNotifier();
+        notifier.Register(conf.CentralEventDispatcher);
+        CorePlugin.Seen.Clear();
+        notifier.OnAction(this, new ActionEventArgs(new ActionData("text", ActionName.AfterPreviewTextRetrieved), conf));
+        Assert.Equal(new object[] { ActionName.AfterPreviewTextRetrieved }, CorePlugin.Seen.ToArray());
     }
 
     [Fact]
@@ -259,5 +268,15 @@ public class CoreTests : IDisposable
         Assert.True(new FileInfo(file).Length <= 1000);
         Assert.Contains("entry 49", text);
         Assert.DoesNotContain("entry 1" + Environment.NewLine, text);
+    }
+}
+
+public class CorePlugin
+{
+    public static readonly ArrayList Seen = new ArrayList();
+
+    public void OnAction(object sender, ActionEventArgs e)
+    {
+        Seen.Add(e.ActionData.Name);
     }
 }

@@ -39,7 +39,7 @@ namespace Zallavio.SearchEngine.Events
         public Configuration Configuration { get; }
     }
 
-    public delegate void ActionEventHandler(object sender, ActionEventArgs e);
+    internal delegate void ActionEventHandler(object sender, ActionEventArgs e);
 
     /// <summary>
     /// One per index configuration: loads the plug-in assemblies of the index directory (its "plugins" folder) and
@@ -57,8 +57,6 @@ namespace Zallavio.SearchEngine.Events
 
         /// <summary>What went wrong while loading the plug-ins ("" when nothing did).</summary>
         public string InitializationProblems { get; private set; } = "";
-
-        public event ActionEventHandler Action;
 
         internal void Initialize(Configuration configuration)
         {
@@ -94,7 +92,6 @@ namespace Zallavio.SearchEngine.Events
         {
             foreach (ActionEventHandler handler in handlers)
                 handler(sender, e);
-            Action?.Invoke(sender, e);
         }
     }
 
