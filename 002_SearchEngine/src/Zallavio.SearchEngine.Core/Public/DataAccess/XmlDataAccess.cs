@@ -28,6 +28,11 @@ namespace Zallavio.SearchEngine.DataAccess
             this.configuration = configuration;
             indexDirectory = configuration.IndexDirectory;
             Directory.CreateDirectory(indexDirectory);
+            if (!File.Exists(Path.Combine(indexDirectory, StopListFile.fileName)))
+            {
+                StopListFile.CreateDefault(indexDirectory, configuration);
+                StopListFile.LoadList(configuration);
+            }
             locationTable = new XmlLocationTable(indexDirectory);
             contentTable = new XmlContentTable(indexDirectory);
             securityGroupTable = new XmlSecurityGroupTable(indexDirectory);
