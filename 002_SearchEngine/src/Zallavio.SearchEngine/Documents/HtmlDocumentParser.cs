@@ -18,7 +18,7 @@ namespace Zallavio.SearchEngine.Documents
         private static readonly Regex metaTag = new Regex(@"<meta\s[^>]*>", RegexOptions.IgnoreCase);
         private static readonly Regex linkTag = new Regex(@"<(?:a|area|frame|iframe|base)\s[^>]*?(?:href|src)\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+))", RegexOptions.IgnoreCase);
         private static readonly Regex attribute = new Regex(@"([\w-]+)\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+))");
-        private static readonly Regex hiddenParts = new Regex(@"<!--.*?-->|<(script|style|head)[^>]*>.*?</\1\s*>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex hiddenParts = new Regex(@"<!--.*?-->|<(script|style|head)\b[^>]*>.*?</\1\s*>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         private static readonly Regex tag = new Regex(@"<[^>]*>");
 
         public HtmlDocumentParser(Configuration configuration)
