@@ -2,32 +2,21 @@ using System;
 using System.Collections;
 using Zallavio.SearchEngine.DataAccess;
 using Zallavio.SearchEngine.Utils;
-using Zallavio.SearchEngine.IndexAccess;
-using Zallavio.SearchEngine.DocumentEnumeration;
-using hLrQ5D7WQJRBu1uX4ax;
-using WEEeDQm2jvshDvRaFeP;
-using WdYborVk8bQCf4PAKCY;
-using bskgFXVhVOFuD6YS2oP;
-using rLfQtQmkPLVjwgppBE5;
-using bNmm15VbFNC892NxXmA;
-using prQWBBE1Rhdhu0NePV5;
-using PostingLists;
-using Postings;
-using Blocks;
+using Zallavio.SearchEngine.DA3.FS;
 
-namespace SearchIndexAccess
+namespace Zallavio.SearchEngine.Index
 {
     /// <summary>
     /// Gives access to a search index that is stored in files.
     /// </summary>
-    internal class SearchIndexCatalog : DocumentAccess.DocumentAccessBase
+    internal class SliceReader : IndexReader
     {
-        internal CatalogInfo Catalog;
-        internal DeletedSet Cache;
-        internal WordSearcher Searcher;
-        internal IndexFileReader PrimaryIndexFile;
-        internal IndexFileReader SecondaryIndexFile;
-        private IndexReader reader;
+        internal Slice Catalog;
+        internal DeletedDocuments Cache;
+        internal LexiconReader Searcher;
+        internal IndexInput PrimaryIndexFile;
+        internal IndexInput SecondaryIndexFile;
+        private DReader reader;
 
         private XmlLocationTable locationTable;
         private XmlContentTable contentTable;
@@ -43,9 +32,9 @@ namespace SearchIndexAccess
             reader = null;
         }
 
-        internal override DocumentAccess.DocumentAccessBase Clone()
+        internal override IndexReader Clone()
         {
-            SearchIndexCatalog ret = new SearchIndexCatalog(
+            SliceReader ret = new SliceReader(
                 Catalog,
                 this.locationTable,
                 this.contentTable,
@@ -53,11 +42,11 @@ namespace SearchIndexAccess
                 false /*don't open*/);
 
             if (Cache != null)
-                ret.Cache = (object)Cache.gPBtzRP0ms() as DeletedSet;
+                ret.Cache = Cache.Clone();
 
             ret.Searcher = Searcher;
-            ret.PrimaryIndexFile = PrimaryIndexFile.Clone() as IndexFileReader;
-            ret.SecondaryIndexFile = SecondaryIndexFile.Clone() as IndexFileReader;
+            ret.PrimaryIndexFile = PrimaryIndexFile.Clone() as IndexInput;
+            ret.SecondaryIndexFile = SecondaryIndexFile.Clone() as IndexInput;
 
             return ret;
         }
@@ -82,29 +71,29 @@ namespace SearchIndexAccess
 
         internal override DocumentRecord GetDocument(string id, out long foundMask, out int index)
         {
-            IndexReader s = GetReader();
+            DReader s = GetReader();
 
             DocumentRecord d = s.GetDocument(id);
 
-            index = s.GetIndexId();
-            foundMask = s.GetLastDocumentOffset();
+            index = s.SliceId;
+            foundMask = s.PriorDocStreamPosition;
 
             return d;
         }
 
         internal override DocumentRecord GetDocumentById(int id)
         {
-            return GetReader().GetDocumentSummary(id);
+            return GetReader().GetDocumentLocCat(id);
         }
 
         internal override DocumentRecord GetDocument(int id, out long foundMask, out int index)
         {
-            IndexReader s = GetReader();
+            DReader s = GetReader();
 
             DocumentRecord d = s.GetDocument(id);
 
-            index = s.GetIndexId();
-            foundMask = s.GetLastDocumentOffset();
+            index = s.SliceId;
+            foundMask = s.PriorDocStreamPosition;
 
             return d;
         }
@@ -113,7 +102,7 @@ namespace SearchIndexAccess
         /// Creates an instance and opens it
         /// </summary>
         /// <param name="config"></param>
-        public SearchIndexCatalog(CatalogInfo config,
+        public SliceReader(Slice config,
             XmlLocationTable locationTable, XmlContentTable contentTable, XmlSecurityGroupTable securityGroupTable):this(
                 config,
                 locationTable,
@@ -128,7 +117,7 @@ namespace SearchIndexAccess
         /// </summary>
         /// <param name="config"></param>
         /// <param name="open">whether to open the index files or not</param>
-        private SearchIndexCatalog(CatalogInfo config,
+        private SliceReader(Slice config,
             XmlLocationTable locationTable, XmlContentTable contentTable, XmlSecurityGroupTable securityGroupTable, bool open)
         {
             reader = null;
@@ -137,7 +126,7 @@ namespace SearchIndexAccess
             this.securityGroupTable = securityGroupTable;
 
             this.Catalog = config;
-            this.Storage = config.IlG7XcQ3hL(); 
+            this.Storage = config.Directory;
 
             if (open)
                 Open();
@@ -149,8 +138,8 @@ namespace SearchIndexAccess
         /// <param name="documentId"></param>
         protected internal override void DeleteDocument(int documentId)
         {
-            Cache.H8lm4n99VY(true);
-            Cache.jWpmDIQjWZ(documentId);
+            Cache.SetDirty(true);
+            Cache.Add(documentId);
         }
 
         /// <summary>
@@ -158,11 +147,11 @@ namespace SearchIndexAccess
         /// </summary>
         /// <param name="s">string s - is a word to search for</param>
         /// <returns>returns matches for the specified word</returns>
-        internal override PostingOffsets[] LookupExact(string s)
+        internal override LexiconEntry[] LookupExact(string s)
         {
-            PostingOffsets list = Searcher.FcmV3EiS0g(new Word(s));
+            LexiconEntry list = Searcher.GetPostingOffsets(new Word(s));
             if (list != null)
-                return new PostingOffsets[] { list};
+                return new LexiconEntry[] { list};
             else
                 return null;
         }
@@ -172,9 +161,9 @@ namespace SearchIndexAccess
         /// </summary>
         /// <param name="s">string s - is a word to search for</param>
         /// <returns>returns matches for words starting with specified word</returns>
-        internal override PostingOffsets[] LookupPrefix(string s)
+        internal override LexiconEntry[] LookupPrefix(string s)
         {
-            return Searcher.fdoVcN0Tsa(new Word(s));
+            return Searcher.GetPrefixPostingOffsets(new Word(s));
         }
 
         private void Open()
@@ -182,12 +171,12 @@ namespace SearchIndexAccess
             bool ok = false;
             try
             {
-                IndexLocation dbStorage = Storage;
-                Searcher = new WordSearcher(dbStorage, Catalog.q1T7BWKtAn()); 
-                Cache = new DeletedSet(Catalog);
-                Cache.mStmxsIsV7();
-                PrimaryIndexFile = dbStorage.wTI5U1WOPqh(Catalog.q1T7BWKtAn().ToString() + StringTable.StringLookup.oCI5palCjwQ(990768164 ^ 990733794));
-                SecondaryIndexFile = dbStorage.wTI5U1WOPqh(Catalog.q1T7BWKtAn().ToString() + StringTable.StringLookup.oCI5palCjwQ(~1654322138 ^ -1654290953));
+                Directory dbStorage = Storage;
+                Searcher = new LexiconReader(dbStorage, Catalog.Id);
+                Cache = new DeletedDocuments(Catalog);
+                Cache.Load();
+                PrimaryIndexFile = dbStorage.OpenInput(Catalog.Id.ToString() + ".dty");
+                SecondaryIndexFile = dbStorage.OpenInput(Catalog.Id.ToString() + ".lps");
                 ok = true;
             }
             finally
@@ -201,7 +190,7 @@ namespace SearchIndexAccess
 
         internal override void Flush()
         {
-            Cache.n5umbBsKY0();
+            Cache.Flush();
             CloseFiles();
         }
 
@@ -209,7 +198,7 @@ namespace SearchIndexAccess
         {
             if (Searcher != null)
             {
-                Searcher.ItPVFgUNmf();
+                Searcher.Close();
             }
             if (PrimaryIndexFile != null)
                 PrimaryIndexFile.Close();
@@ -219,14 +208,14 @@ namespace SearchIndexAccess
         }
 
 
-        internal override knPgiAVwleBA8HayUag.IPostingIterator CreateSeeker()
+        internal override IWordPositions CreateSeeker()
         {
             return new BlockPostingsCursor(this);
         }
 
-        internal override DocumentId CreateLocator()
+        internal override WordCursor CreateLocator()
         {
-            return Searcher.knRV1ZSepQ();
+            return Searcher.GetWordCursor();
         } 
 
         internal override IPostingList CreateWordSeeker()
@@ -234,9 +223,9 @@ namespace SearchIndexAccess
             return new PostingsCursor(this);
         }
 
-        internal bool CheckCatalogFlag(CatalogInfo config)
+        internal bool CheckCatalogFlag(Slice config)
         {
-            return config.cV87JcZZCd();
+            return config.HasDeletions();
         }
 
         internal override bool HasDeletedDocuments()
@@ -248,24 +237,24 @@ namespace SearchIndexAccess
         {
             lock (this)
             {
-                return Cache != null && Cache.waimJe0O1i(docId);
+                return Cache != null && Cache.Contains(docId);
             }
         }
 
-        public override DocumentEnumerator CreateEnumerator()
+        public override DocumentEnumerator GetDocumentEnumerator()
         {
             return new DocumentEnumerator(GetReader());
         }
 
-        private IndexReader GetReader()
+        private DReader GetReader()
         {
             // Create a new instance if necessary.
-            if (reader == null || reader.IsClosed())
-                reader = new IndexReader(
-                    Catalog.q1T7BWKtAn(),
-                    Catalog.IlG7XcQ3hL(),
+            if (reader == null || reader.IsClosed)
+                reader = new DReader(
+                    Catalog.Id,
+                    Catalog.Directory,
                     Cache, //may be null during database creataion
-                    Catalog.qTW7jwWZxE(),
+                    Catalog.Configuration,
                     this.locationTable,
                     this.contentTable,
                     this.securityGroupTable);
@@ -273,7 +262,7 @@ namespace SearchIndexAccess
             return reader;
         }
 
-        public override int GetDocumentCount()
+        public override int NumDocs()
         {
             int count = GetDocumentIdLimit();
             if (Cache != null)
@@ -283,14 +272,14 @@ namespace SearchIndexAccess
 
         public override int GetDocumentIdLimit()
         {
-            return Catalog.bBC7Ti43lD();
+            return Catalog.DocCount;
         }
 
-        public static DocumentAccess.DocumentAccessBase Create(CatalogInfo config,
+        public static IndexReader Get(Slice config,
             XmlLocationTable locationTable, XmlContentTable contentTable, XmlSecurityGroupTable securityGroupTable)
         {
             return CreateAndOpen(
-                config.IlG7XcQ3hL(),
+                config.Directory,
                 config, 
                 false,
                 false,
@@ -299,14 +288,14 @@ namespace SearchIndexAccess
                 securityGroupTable);
         }
 
-        private static DocumentAccess.DocumentAccessBase CreateAndOpen(
-            IndexLocation dbStorage, CatalogInfo config,
+        private static IndexReader CreateAndOpen(
+            Directory dbStorage, Slice config,
             bool empty, bool silent,
             XmlLocationTable locationTable, XmlContentTable contentTable, XmlSecurityGroupTable securityGroupTable)
         {
-            SearchIndexCatalog db = new SearchIndexCatalog(
+            SliceReader db = new SliceReader(
                 config,
-                locationTable, contentTable, securityGroupTable);
+                locationTable, contentTable, securityGroupTable, false);
             db.Initialize(dbStorage, empty, silent);
             db.Open();
             return db;
@@ -316,19 +305,19 @@ namespace SearchIndexAccess
         {
             System.Collections.ArrayList FilesDatabasesRoot = System.Collections.ArrayList.Synchronized(new System.Collections.ArrayList(16));
 
-            for (int i = 0; i < Indexing.Pipeline.DocumentIndexer.LookupTerms.Length; i++)
+            for (int i = 0; i < Indexer.FileExtensions.Length; i++)
             {
                 string currRootDir = 
-                    Catalog.q1T7BWKtAn().ToString() + StringTable.StringLookup.oCI5palCjwQ(1239194461 ^ 1239218169)
-                    + Indexing.Pipeline.DocumentIndexer.LookupTerms[i];
+                    Catalog.Id.ToString() + "."
+                    + Indexer.FileExtensions[i];
 
-                if (Catalog.IlG7XcQ3hL().mFZ5U3Fqnmq(currRootDir))
+                if (Catalog.Directory.FileExists(currRootDir))
                     FilesDatabasesRoot.Add(currRootDir);
             }
 
-            if (Catalog.cV87JcZZCd())
+            if (Catalog.HasDeletions())
             {
-                FilesDatabasesRoot.Add(Catalog.A3m76gFkCf()); 
+                FilesDatabasesRoot.Add(Catalog.DelsFileName);
             }
 
             return FilesDatabasesRoot;
@@ -339,14 +328,14 @@ namespace SearchIndexAccess
             Hashtable ret = new Hashtable();
 
             // Make a copy of entries so as not to mess up callers data!
-            IntList list = entries.gPBtzRP0ms();
+            IntList list = entries.Clone();
             list.Sort();
 
             int last = -1;
 
             //make file access more efficient by reading all the filepaths in one go and
             //keeping track of file access
-            IndexFileReader fs = Storage.wTI5U1WOPqh(Catalog.q1T7BWKtAn().ToString() + StringTable.StringLookup.oCI5palCjwQ(-1153479366 ^ -1153490440));
+            IndexInput fs = Storage.OpenInput(Catalog.Id.ToString() + ".lex");
 
             try
             {
@@ -398,13 +387,13 @@ namespace SearchIndexAccess
                 group++;
             }
 
-            IntList sorted = allEntries.gPBtzRP0ms();
+            IntList sorted = allEntries.Clone();
             sorted.Sort();
 
             Hashtable paths = new Hashtable();
             paths[-1] = missingValue;
             int last = -1;
-            IndexFileReader fs = Storage.wTI5U1WOPqh(Catalog.q1T7BWKtAn().ToString() + StringTable.StringLookup.oCI5palCjwQ(~61438926 ^ -61413133));
+            IndexInput fs = Storage.OpenInput(Catalog.Id.ToString() + ".lex");
             try
             {
                 foreach (int locId in sorted)
@@ -434,15 +423,15 @@ namespace SearchIndexAccess
             return results;
         }
 
-        private string ReadPath(IndexFileReader fs, int locId)
+        private string ReadPath(IndexInput fs, int locId)
         {
             fs.Seek(locId);
-            return fs.oFP5gy48kfn();
+            return fs.ReadString();
         }
 
         internal override ArrayList GetDocumentIds()
         {
-            IndexFileReader fs = Storage.wTI5U1WOPqh(Catalog.q1T7BWKtAn().ToString() + StringTable.StringLookup.oCI5palCjwQ(~-1652855125 ^ 1652824254));
+            IndexInput fs = Storage.OpenInput(Catalog.Id.ToString() + ".oci");
             if (fs == null)
                 return null;
             ArrayList list = new ArrayList(); //total positions in doc, pointer to positions
@@ -450,7 +439,7 @@ namespace SearchIndexAccess
             {
                 while (true)
                 {
-                    long[] p = new long[] { fs.c1C5g859UYL(), fs.c1C5g859UYL() };
+                    long[] p = new long[] { fs.ReadVLong(), fs.ReadVLong() };
                     list.Add(p);
                 }
             }
@@ -462,7 +451,7 @@ namespace SearchIndexAccess
         internal override IntList FilterDocumentIds(int index, ArrayList l)
         {
             long[] p = (long[])l[index];
-            IndexFileReader fs = Storage.wTI5U1WOPqh(Catalog.q1T7BWKtAn().ToString() + StringTable.StringLookup.oCI5palCjwQ(639614834 ^ 639579820));
+            IndexInput fs = Storage.OpenInput(Catalog.Id.ToString() + ".ocl");
             if (fs == null)
                 return null;
             fs.Seek(p[0] * 4); //go to the appropriate filepointer location
@@ -471,7 +460,7 @@ namespace SearchIndexAccess
             {
                 for (int i = 0; i < p[1]; i++)
                 {
-                    int filepath = fs.Yhk5gSwM5hv();
+                    int filepath = fs.ReadInt();
                     list.Add(filepath);
                 }
             }

@@ -1,8 +1,6 @@
-using Zallavio.SearchEngine.DocumentEnumeration;
 using Zallavio.SearchEngine.DataAccess;
-using DocumentAccess;
 
-namespace CompositeEnumeration
+namespace Zallavio.SearchEngine.Index
 {
     internal class CompositeEnumerator : DocumentEnumerator
     {
@@ -11,7 +9,7 @@ namespace CompositeEnumeration
         private DocumentEnumerator[] _enumerators;
         private int enumIndex;
 
-        public CompositeEnumerator(DocumentAccessBase[] _arrAggregates)
+        public CompositeEnumerator(IndexReader[] _arrAggregates)
             : base(null)
         {
             _drCurrent = null;
@@ -19,7 +17,7 @@ namespace CompositeEnumeration
 
             _enumerators = new DocumentEnumerator[_arrAggregates.Length];
             for (int i = 0; i < _arrAggregates.Length; i++)
-                _enumerators[i] = _arrAggregates[i].CreateEnumerator();
+                _enumerators[i] = _arrAggregates[i].GetDocumentEnumerator();
             
             int c = 0;
             this._offset = new int[_arrAggregates.Length + 1];
@@ -38,14 +36,14 @@ namespace CompositeEnumeration
             foreach (DocumentEnumerator e in _enumerators) e.Close();
         }
 
-        public override long CurrentOffset()
+        public override long CurrentDocStreamStartPosition
         {
-            return _enumerators[enumIndex].CurrentOffset();
+            get { return _enumerators[enumIndex].CurrentDocStreamStartPosition; }
         }
 
-        public override int CurrentIndexId()
+        public override int CurrentSliceId
         {
-            return _enumerators[enumIndex].CurrentIndexId();
+            get { return _enumerators[enumIndex].CurrentSliceId; }
         }
 
         public override object Current

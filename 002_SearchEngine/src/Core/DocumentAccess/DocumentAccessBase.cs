@@ -4,46 +4,40 @@ using Zallavio.SearchEngine.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Zallavio.SearchEngine.DocumentEnumeration;
-using bNmm15VbFNC892NxXmA;
-using PostingLists;
-using knPgiAVwleBA8HayUag;
-using prQWBBE1Rhdhu0NePV5;
-using Qv3vbqVghrIq6ZKxDhR;
-using rLfQtQmkPLVjwgppBE5;
+using Zallavio.SearchEngine.DA3.FS;
 
-namespace DocumentAccess
+namespace Zallavio.SearchEngine.Index
 {
-    internal abstract class DocumentAccessBase : IDisposable
+    internal abstract class IndexReader : IDisposable
     {
 
 
-        protected IndexLocation Storage;
-        internal SegmentMerger WordMap;
+        protected Directory Storage;
+        internal IndexFileDeleter WordMap;
         protected bool ReadOnly;
         protected bool Exclusive;
 
-        internal abstract DocumentAccessBase Clone();
+        internal abstract IndexReader Clone();
 
         internal abstract void Flush();
 
-        public abstract DocumentEnumerator CreateEnumerator();
+        public abstract DocumentEnumerator GetDocumentEnumerator();
 
         internal abstract DocumentRecord GetDocument(int id);
 
         internal abstract DocumentRecord GetDocument(string filename);
 
-        internal abstract DocumentRecord GetDocument(string filename, out long filePosition, out int length);
+        internal abstract DocumentRecord GetDocument(string filename, out long filePosition, out int sliceId);
 
         internal abstract DocumentRecord GetDocumentById(int id);
 
-        internal abstract DocumentRecord GetDocument(int id, out long filePosition, out int length);
+        internal abstract DocumentRecord GetDocument(int id, out long filePosition, out int sliceId);
 
-        protected internal abstract void MarkIdDirty(int docId);
+        protected internal abstract void DeleteDocument(int docId);
 
         internal abstract IPostingList CreateWordSeeker();
 
-        internal abstract IPostingIterator CreateSeeker();
+        internal abstract IWordPositions CreateSeeker();
 
         internal abstract bool HasDeletedDocuments();
 
@@ -51,13 +45,13 @@ namespace DocumentAccess
 
         public abstract int GetDocumentIdLimit();
 
-        internal abstract DocumentId CreateLocator();
+        internal abstract WordCursor CreateLocator();
 
-        internal abstract PostingOffsets[] LookupExact(string wildcard);
+        internal abstract LexiconEntry[] LookupExact(string wildcard);
 
-        internal abstract PostingOffsets[] LookupPrefix(string regex);
+        internal abstract LexiconEntry[] LookupPrefix(string regex);
 
-        public abstract int GetDocumentCount();
+        public abstract int NumDocs();
 
         internal abstract ArrayList GetDocumentIds();
 
@@ -67,7 +61,7 @@ namespace DocumentAccess
 
         internal abstract Hashtable ResolveEntries(int id, IntList errorsEncountered);
 
-        internal virtual IndexLocation GetStorage()
+        internal virtual Directory GetStorage()
 		{
 			return Storage;
 		}
@@ -77,19 +71,19 @@ namespace DocumentAccess
 			Flush();
 			Storage.Close(); }
 		
-		internal virtual void Initialize(IndexLocation storage, bool exclusive, bool readOnly)
+		internal virtual void Initialize(Directory storage, bool exclusive, bool readOnly)
 		{
 			this.Storage = storage;
             this.ReadOnly = readOnly;
 			this.Exclusive = exclusive;
 		}
 		
-		internal virtual void SetWordMap(SegmentMerger wordMap)
+		internal virtual void SetDeleter(IndexFileDeleter wordMap)
 		{
 			this.WordMap = wordMap;
 		}
 
-		internal void MarkDocumentDirty(string filename)
+		internal void DeleteDocument(string filename)
 		{ 
 			DocumentRecord doc = GetDocument(filename);
 			if (doc != null) MarkRecordDirty(doc); 
@@ -97,7 +91,7 @@ namespace DocumentAccess
 		
 		protected void MarkRecordDirty(DocumentRecord doc)
 		{
-            MarkIdDirty(doc.DocumentId);
+            DeleteDocument(doc.DocumentId);
 		}
 
         internal virtual IPostingList CreateWordSeeker(Word items)
@@ -107,10 +101,10 @@ namespace DocumentAccess
             return postingsList;
         }
 
-        internal IPostingIterator CreateSeekerFor(Word item)
+        internal IWordPositions CreateSeekerFor(Word item)
         {
-            IPostingIterator postingsList = CreateSeeker();
-            ((IPostingList)postingsList).Seek(item);
+            IWordPositions postingsList = CreateSeeker();
+            postingsList.Seek(item);
             return postingsList;
         }
 

@@ -1,59 +1,46 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SearchIndexAccess;
 using Zallavio.SearchEngine;
 using Zallavio.SearchEngine.DataAccess;
 using Zallavio.SearchEngine.Utils;
-using prQWBBE1Rhdhu0NePV5;
-using hLrQ5D7WQJRBu1uX4ax;
-using Merging;
-using CompositeEnumeration;
-using Zallavio.SearchEngine.DocumentEnumeration;
-using bNmm15VbFNC892NxXmA;
-using PostingLists;
-using DocumentAccess;
-using knPgiAVwleBA8HayUag;
-using X6QP6DoXEAcciFAn3nT;
-using Qv3vbqVghrIq6ZKxDhR;
-using rLfQtQmkPLVjwgppBE5;
-using SearchIndexSets;
+using Zallavio.SearchEngine.DA3.FS;
 
-namespace PartitionedAccess
+namespace Zallavio.SearchEngine.Index
 {
-    internal class CompositeDocumentAccess : DocumentAccessBase
+    internal class MultipleSliceReader : IndexReader
     {
-        private DocumentAccessBase[] _arrAggregates;
+        private IndexReader[] _arrAggregates;
         private int[] _offset;
         private Hashtable _locCache;
         private int _count;
         private int _qrGenDbSize;
 
-        internal override PostingOffsets[] LookupExact(string wildcard)
+        internal override LexiconEntry[] LookupExact(string wildcard)
         {
             ArrayList matches = new ArrayList(_arrAggregates.Length);
             for (int i = 0; i < _arrAggregates.Length; i++)
             {
-                PostingOffsets[] found = _arrAggregates[i].LookupExact(wildcard);
+                LexiconEntry[] found = _arrAggregates[i].LookupExact(wildcard);
                 if (found != null) matches.AddRange(found);
             }
             if (matches.Count == 0) return null;
-            return (PostingOffsets[])matches.ToArray(typeof(PostingOffsets));
+            return (LexiconEntry[])matches.ToArray(typeof(LexiconEntry));
         }
 
-        internal override PostingOffsets[] LookupPrefix(string regex)
+        internal override LexiconEntry[] LookupPrefix(string regex)
         {
             ArrayList matches = new ArrayList(_arrAggregates.Length);
             for (int i = 0; i < _arrAggregates.Length; i++)
             {
-                PostingOffsets[] found = _arrAggregates[i].LookupPrefix(regex);
+                LexiconEntry[] found = _arrAggregates[i].LookupPrefix(regex);
                 if (found != null) matches.AddRange(found);
             }
             if (matches.Count == 0) return null;
-            return (PostingOffsets[])matches.ToArray(typeof(PostingOffsets));
+            return (LexiconEntry[])matches.ToArray(typeof(LexiconEntry));
         }
 
-        internal override IndexLocation GetStorage()
+        internal override Directory GetStorage()
         {
             if (_arrAggregates.Length > 0)
             return _arrAggregates[0].GetStorage();
@@ -109,29 +96,29 @@ namespace PartitionedAccess
             return retval;
         }
 
-        internal override DocumentAccessBase Clone()
+        internal override IndexReader Clone()
         {
             throw new Exception("Cloning not supported for wrapped indexes");
         }
 
-        public CompositeDocumentAccess(IndexSetList wrapping,
+        public MultipleSliceReader(SliceCollection wrapping,
             XmlLocationTable additionalLocationsTable, XmlContentTable xct,
             XmlSecurityGroupTable securityGroupTable) : base()           
         {
             _locCache = Hashtable.Synchronized(new Hashtable());
             _count = 0;
             _qrGenDbSize = -1;
-            SearchIndexCatalog[] temp = new SearchIndexCatalog[wrapping.Count];
+            SliceReader[] temp = new SliceReader[wrapping.Count];
             for (int i = 0; i < temp.Length; i++)
             {
-                temp[i] = new SearchIndexCatalog(wrapping[i] as
-                    CatalogInfo, additionalLocationsTable, xct, securityGroupTable);
+                temp[i] = new SliceReader(wrapping[i] as
+                    Slice, additionalLocationsTable, xct, securityGroupTable);
             }
-            DocumentAccessBase[] _arrAggregates = temp;
+            IndexReader[] _arrAggregates = temp;
             AggregateInvertedIndex(_arrAggregates);
         }
 
-        public CompositeDocumentAccess(DocumentAccessBase[] _arrAggregates)
+        public MultipleSliceReader(IndexReader[] _arrAggregates)
             : base()               
         {
             _locCache = Hashtable.Synchronized(new Hashtable());
@@ -140,7 +127,7 @@ namespace PartitionedAccess
             AggregateInvertedIndex(_arrAggregates);
         }
 
-        private void AggregateInvertedIndex(DocumentAccessBase[] _arrAggregates)
+        private void AggregateInvertedIndex(IndexReader[] _arrAggregates)
         {
             this._arrAggregates = _arrAggregates;
             this._offset = new int[_arrAggregates.Length + 1];
@@ -152,7 +139,7 @@ namespace PartitionedAccess
             _offset[_arrAggregates.Length] = _count;
         }
 
-        public override DocumentEnumerator CreateEnumerator()
+        public override DocumentEnumerator GetDocumentEnumerator()
         {
             return new CompositeEnumerator(_arrAggregates);
         }
@@ -192,7 +179,7 @@ namespace PartitionedAccess
         {
             int i = GetIndexOfAggregate(id);
             DocumentRecord result = _arrAggregates[i].GetDocumentById(id - _offset[i]);            
-            result.DocumentId += _offset[i];
+            if (result != null) result.DocumentId += _offset[i];
             return result;
         }
 
@@ -200,11 +187,11 @@ namespace PartitionedAccess
         {
             int i = GetIndexOfAggregate(id);
             DocumentRecord result = _arrAggregates[i].GetDocument(id - _offset[i], out filePosition, out length);
-            result.DocumentId += _offset[i];
+            if (result != null) result.DocumentId += _offset[i];
             return result;
         }
 
-        public override int GetDocumentCount()
+        public override int NumDocs()
         {
             lock (this)
             {
@@ -212,7 +199,7 @@ namespace PartitionedAccess
                 {
                     int count = 0;
                     for (int i = 0; i < _arrAggregates.Length; i++)
-                        count += _arrAggregates[i].GetDocumentCount();
+                        count += _arrAggregates[i].NumDocs();
                     _qrGenDbSize = count;
                 }
                 return _qrGenDbSize;
@@ -237,11 +224,11 @@ namespace PartitionedAccess
             return false;
         }
 
-        protected internal override void MarkIdDirty(int docId)
+        protected internal override void DeleteDocument(int docId)
         {
             _qrGenDbSize = -1;
             int i = GetIndexOfAggregate(docId);
-            _arrAggregates[i].MarkIdDirty(docId - _offset[i]);
+            _arrAggregates[i].DeleteDocument(docId - _offset[i]);
         }
         
         private int GetIndexOfAggregate(int docId)
@@ -267,7 +254,7 @@ namespace PartitionedAccess
             return last;
         }
 
-        internal override DocumentId CreateLocator()
+        internal override WordCursor CreateLocator()
         {
             return new MultiWordCursor(_arrAggregates, _offset); 
         }
@@ -277,16 +264,16 @@ namespace PartitionedAccess
             throw new NotSupportedException();
         }
 
-        internal override IPostingIterator CreateSeeker()
+        internal override IWordPositions CreateSeeker()
         {
             return new CompositeSeeker(_arrAggregates, _offset);
         }
 
-        internal override void SetWordMap(SegmentMerger wordMap)
+        internal override void SetDeleter(IndexFileDeleter wordMap)
         {
             this.WordMap = wordMap;
             for (int i = 0; i < _arrAggregates.Length; i++)
-                _arrAggregates[i].SetWordMap(wordMap);
+                _arrAggregates[i].SetDeleter(wordMap);
         }
 
         internal override void Flush()

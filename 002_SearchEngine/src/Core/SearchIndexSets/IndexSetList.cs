@@ -1,25 +1,25 @@
 using System;
 using System.Collections;
-using rLfQtQmkPLVjwgppBE5;
-using hLrQ5D7WQJRBu1uX4ax;
 using Zallavio.SearchEngine;
 
-namespace SearchIndexSets
+namespace Zallavio.SearchEngine.Index
 {
     using Zallavio.SearchEngine.DataAccess;
     using System.Reflection;
-    using uM15ZmVYhwLEaRGmDZi;
-    using bskgFXVhVOFuD6YS2oP;
+    using Zallavio.SearchEngine.DA3.FS;
 
-    internal class IndexSetList: ArrayList
+    internal class SliceCollection: ArrayList
     {
 		#region Fields
+
+		/// <summary>Name of the file the slice ids are saved in.</summary>
+		internal const string FileName = "slices";
 
 		/// <summary>
 		///  Location the index set list is loaded from and saved to.
 		///  [can be null for this object].
 		/// </summary> 
-        internal IndexLocation Source;      
+        internal Directory Source;      
 
 		/// <summary> 
 		/// Configuration passed to each loaded entry.
@@ -44,10 +44,10 @@ namespace SearchIndexSets
 		#endregion
 
 		#region Constructors
-        public IndexSetList(IndexLocation dataAccess, Configuration config)
+        public SliceCollection(Directory dataAccess, Configuration config)
         {
-            _trialMarker = StringTable.StringLookup.Get(unchecked(-86908903 - -948908982) ^ 862028321);
-            _licensedMarker = StringTable.StringLookup.Get(-1444704922 ^ -1444733072);
+            _trialMarker = "Evaluation Index: ";
+            _licensedMarker = "Registered Index: ";
             _isPrefixed = false;
             this.config = config;
             this.Source = dataAccess;
@@ -62,36 +62,36 @@ namespace SearchIndexSets
 		/// <summary> 
 		/// Gets the current revision number of the index set list.
 		/// </summary> 
-		internal int GetRevision()
+		internal int LastSliceNumber
         {
-            return _totalArraySize;
+            get { return _totalArraySize; }
         }
        
         
-        private void Load(IndexLocation location)
+        private void Load(Directory location)
         {
             _storedRevision = 0;
             _totalArraySize = 0;
-            if (location.Exists(StringTable.StringLookup.Get(1102554265 ^ 1102565747)))
+            if (location.FileExists(FileName))
             {
                 int count;
 
-                using (IndexFileReader _s = location.OpenReader(StringTable.StringLookup.Get(-1480388985 ^ -1480361107)))
+                using (IndexInput _s = location.OpenInput(FileName))
                 {
-                    _storedRevision = _totalArraySize = _s.ReadInt32();
-                    count = _s.ReadInt32();
+                    _storedRevision = _totalArraySize = _s.ReadInt();
+                    count = _s.ReadInt();
                     for (int i = 0; i < count; i++)
                     {
-                        Add(new CatalogInfo(location, config, _s.ReadInt32(), true));
+                        Add(new Slice(location, config, _s.ReadInt(), true));
                     }
                 }
             }
             
-            if (location.Exists(StringTable.StringLookup.Get(919791143 ^ 919761945)))
+            if (location.FileExists("edition"))
             {
-                using (IndexFileReader _s = location.OpenReader(StringTable.StringLookup.Get(-613141462 ^ -613112300)))
+                using (IndexInput _s = location.OpenInput("edition"))
                 {
-                    string header = _s.ReadString(true);
+                    string header = _s.ReadString();
                     if (header.StartsWith(_trialMarker))
                     
                     _isPrefixed = true;
@@ -103,28 +103,28 @@ namespace SearchIndexSets
         /// <summary> 
         /// Saves the index set list and the licence marker to the source location. 
         /// </summary>
-        internal void Save()
+        internal void Write()
         {
-            using (IndexFileWriter stream = Source.OpenWriter(StringTable.StringLookup.Get(-906079175 ^ -906092077)))
+            using (IndexOutput stream = Source.CreateOutput(FileName))
             {
-                stream.WriteInt32(_storedRevision);
-                stream.WriteInt32(Count);
+                stream.WriteInt(_storedRevision);
+                stream.WriteInt(Count);
                 for (int i = 0; i < Count; i++)
                 { 
-                    (this[i] as CatalogInfo).WriteTo(stream);
-                    (this[i] as CatalogInfo).MarkSaved();                    
+                    (this[i] as Slice).WriteTo(stream);
+                    (this[i] as Slice).MarkSaved();                    
                 }
             }
-            using (IndexFileWriter markerStream = Source.OpenWriter(StringTable.StringLookup.Get(unchecked(-259549219 + 2105345233) ^ 1845759632)))
+            using (IndexOutput markerStream = Source.CreateOutput("edition"))
             {
                     if (LicenseLevel.Instance().Level == Zallavio.SearchEngine.LicenseType.Trial)                
-                       markerStream.WriteString(_trialMarker + Assembly.GetExecutingAssembly().FullName + StringTable.StringLookup.Get(-1190762828 >> 1 ^ -595377616) + LicenseLevel.Instance().Level.ToString() + StringTable.StringLookup.Get(990768164 ^ 990747982), true);
+                       markerStream.WriteString(_trialMarker + Assembly.GetExecutingAssembly().FullName + "\n" + LicenseLevel.Instance().Level.ToString() + "\n");
                     else
-                       markerStream.WriteString(_licensedMarker + Assembly.GetExecutingAssembly().FullName + StringTable.StringLookup.Get(-439110101 ^ -439105727) + LicenseLevel.Instance().Level.ToString() + StringTable.StringLookup.Get(-562401178 ^ -562429684), true);
+                       markerStream.WriteString(_licensedMarker + Assembly.GetExecutingAssembly().FullName + "\n" + LicenseLevel.Instance().Level.ToString() + "\n");
             }
         }
 
-        internal int NextRevision()
+        internal int IncrementSliceCounter()
         {
             _storedRevision++;
             _totalArraySize++;

@@ -209,6 +209,7 @@ namespace Zallavio.SearchEngine.Index
             short lenPerEntry = 12; //length is 12 bytes: int is 4 bytes, long is 8 bytes
             long guess = documentId * lenPerEntry; //the docIds start at 0 and increase sequentially
             int tryDocId = - 1;
+            int lastDocId = - 1;
             long result = - 1;
             if (dIndx.Length() > guess && guess >= 0)
             {
@@ -224,8 +225,11 @@ namespace Zallavio.SearchEngine.Index
                 {
                     tryDocId = dIndx.ReadInt();
                     result = dIndx.ReadLong();
+                    if (tryDocId > documentId && lastDocId >= 0 && lastDocId < documentId)
+                        return - 1; //read past the place where the id would be: absent
                     if (tryDocId > documentId)
                         dIndx.Seek(dIndx.GetFilePointer() - (4*lenPerEntry));
+                    lastDocId = tryDocId;
                 }
                 while (tryDocId != documentId);
                 return result;

@@ -1,27 +1,25 @@
 using System;
 using Zallavio.SearchEngine.DataAccess;
-using PostingLists;
-using SearchIndexAccess;
-using IndexFiles;
+using Zallavio.SearchEngine.DA3.FS;
 
-namespace Postings{
+namespace Zallavio.SearchEngine.Index{
 	
 	/// <summary>Enumerates the documents that contain a term.
 	/// </summary>
 	internal class PostingsCursor : IPostingList, System.ICloneable
 	{
-		protected internal SearchIndexCatalog Index;
-		protected internal IndexFileReader Input;
+		protected internal SliceReader Index;
+		protected internal IndexInput Input;
 		protected internal int Position;
 		protected internal int EntryCount;
-		protected internal DeletedSet Filter;
+		protected internal DeletedDocuments Filter;
 		internal int DocId;
 		internal int Frequency;
 		internal int Length;
 		private int skipInterval;
 		private int numSkips;
 		private int skipCount;
-		private IndexFileReader skipStream;
+		private IndexInput skipStream;
 		private int skipDoc;
 		private long freqPointer;
 		private long proxPointer;
@@ -38,15 +36,15 @@ namespace Postings{
 			}
 		}
 
-		public PostingsCursor(SearchIndexCatalog index) : this(index, true)
+		public PostingsCursor(SliceReader index) : this(index, true)
 		{
 		}
 
-		public PostingsCursor(SearchIndexCatalog index, bool openInput)
+		public PostingsCursor(SliceReader index, bool openInput)
 		{
 			Index = index;
 			if (openInput)
-				Input = (IndexFileReader) index.PrimaryIndexFile.Clone();
+				Input = (IndexInput) index.PrimaryIndexFile.Clone();
 			Filter = index.Cache;
 			skipInterval = index.Searcher.GetSkipInterval();
 		}
@@ -81,18 +79,18 @@ namespace Postings{
 			target.haveSkipped = haveSkipped;
 			target.DocBase = DocBase;
 			if (cloneInput)
-				target.Input = (IndexFileReader) Input.Clone();
+				target.Input = (IndexInput) Input.Clone();
 		}
 
 		public virtual void Seek(Word word)
 		{
-			PostingOffsets offsets = Index.Searcher.GetPostingOffsets(word);
+			LexiconEntry offsets = Index.Searcher.GetPostingOffsets(word);
 			Seek(word, offsets);
 		}
 
-		public virtual void Seek(DocumentId id)
+		public virtual void Seek(WordCursor id)
 		{
-			PostingOffsets offsets;
+			LexiconEntry offsets;
 			if (id is IndexFileCursor)
 				offsets = ((IndexFileCursor) id).GetTermStats();
 			else
@@ -103,7 +101,7 @@ namespace Postings{
 		/* Sets this to the data for a term.
 		* The enumeration is reset to the start of the data for this term.
 		*/
-		public virtual void Seek(Word word, PostingOffsets ti)
+		public virtual void Seek(Word word, LexiconEntry ti)
 		{
 			Position = 0;
 			if (ti == null)
@@ -134,7 +132,7 @@ namespace Postings{
 		/// <summary>Returns the current document number.  <p> This is invalid
 		/// until <see cref="MoveNext()" /> is called for the first time.
 		/// </summary>
-		public int CountRemaining()
+		public int Doc()
 		{
 			return DocId + DocBase;
 		}
@@ -142,7 +140,7 @@ namespace Postings{
 		/// <summary>Returns the frequency of the term within the current document.  <p> This
 		/// is invalid until <see cref="MoveNext()" /> is called for the first time.
 		/// </summary>
-		public int GetCurrentDocId()
+		public int Freq()
 		{
 			return Frequency;
 		}
@@ -158,10 +156,10 @@ namespace Postings{
 				if (Position == EntryCount)
 					return false;
 
-				int docCode = Input.ReadInt();
+				int docCode = Input.ReadVInt();
 				DocId += (int)(((uint) docCode) >> 1); // shift off low bit
-				Frequency = Input.ReadInt();
-				Length = Input.ReadInt(); //The weight for calculating BM25 later on
+				Frequency = Input.ReadVInt();
+				Length = Input.ReadVInt(); //The weight for calculating BM25 later on
 				Offset = Input.ReadLong();
 
 				Position++;
@@ -183,10 +181,10 @@ namespace Postings{
 			while (i < length && Position < EntryCount)
 			{
 				// manually inlined call to MoveNext() for speed
-				int docCode = Input.ReadInt();
+				int docCode = Input.ReadVInt();
 				DocId += (int)(((uint) docCode) >> 1); // shift off low bit
-				Frequency = Input.ReadInt();
-				Length = Input.ReadInt();
+				Frequency = Input.ReadVInt();
+				Length = Input.ReadVInt();
 				Offset = Input.ReadLong();
 
 				Position++;
@@ -214,7 +212,7 @@ namespace Postings{
 			if (EntryCount >= skipInterval)
 			{
 				if (skipStream == null)
-					skipStream = (IndexFileReader) Input.Clone(); // lazily clone
+					skipStream = (IndexInput) Input.Clone(); // lazily clone
 				
 				if (!haveSkipped)
 				{
@@ -240,9 +238,9 @@ namespace Postings{
 					if (skipCount >= numSkips)
 						break;
 
-					skipDoc += skipStream.ReadInt();
-					freqPointer += skipStream.ReadInt();
-					proxPointer += skipStream.ReadInt();
+					skipDoc += skipStream.ReadVInt();
+					freqPointer += skipStream.ReadVInt();
+					proxPointer += skipStream.ReadVInt();
 					skipCount++;
 				}
 				

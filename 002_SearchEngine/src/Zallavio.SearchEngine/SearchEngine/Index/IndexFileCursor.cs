@@ -1,31 +1,32 @@
 using System;
 using Zallavio.SearchEngine.DataAccess;
+using Zallavio.SearchEngine.DA3.FS;
 
-namespace IndexFiles{
+namespace Zallavio.SearchEngine.Index{
 	
 	/// <summary> Reads the words of an index file in order, together with their posting statistics.
 	/// </summary>
-	internal class IndexFileCursor : DocumentId
+	internal class IndexFileCursor : WordCursor
 	{
-		private IndexFileReader input;
+		private IndexInput input;
 		internal long Count;
 		internal long currentIndex = -1L;
 		private WordBuffer currentWord = new WordBuffer();
 		private WordBuffer previousWord = new WordBuffer();
 		private WordBuffer seekWord;
-		private PostingOffsets termStats = new PostingOffsets();
+		private LexiconEntry termStats = new LexiconEntry();
 		private bool readPayloadSize;
 		internal long payloadSize = 0L;
 		internal int skipInterval;
 		internal int freqLimit;
 
-		public IndexFileCursor(IndexFileReader input, bool readPayloadSize)
+		public IndexFileCursor(IndexInput input, bool readPayloadSize)
 		{
 			this.input = input;
 			this.readPayloadSize = readPayloadSize;
 			Count = input.ReadLong();
-			skipInterval = input.ReadFixedInt();
-			freqLimit = input.ReadFixedInt();
+			skipInterval = input.ReadInt();
+			freqLimit = input.ReadInt();
 		}
 
 		public override void Close()
@@ -49,12 +50,12 @@ namespace IndexFiles{
 			previousWord.CopyFrom(currentWord);
 			currentWord.Read(input);
 
-			termStats.DocFreq = input.ReadInt();
+			termStats.DocFreq = input.ReadVInt();
 			termStats.FreqPointer += input.ReadVLong();
 			termStats.ProxPointer += input.ReadVLong();
 
 			if (termStats.DocFreq >= freqLimit)
-				termStats.SkipOffset = input.ReadInt();
+				termStats.SkipOffset = input.ReadVInt();
 
 			if (readPayloadSize)
 				payloadSize += input.ReadVLong();
@@ -67,12 +68,12 @@ namespace IndexFiles{
 			return termStats.DocFreq;
 		}
 
-		internal override PostingOffsets GetTermStats()
+		internal override LexiconEntry GetTermStats()
 		{
-			return new PostingOffsets(termStats);
+			return new LexiconEntry(termStats);
 		}
 
-		internal void RestoreState(long pointer, int index, Word word, PostingOffsets stats)
+		internal void RestoreState(long pointer, int index, Word word, LexiconEntry stats)
 		{
 			input.Seek(pointer);
 			currentIndex = index;
@@ -107,8 +108,8 @@ namespace IndexFiles{
 			{
 			}
 
-			clone.input = (IndexFileReader) input.Clone();
-			clone.termStats = new PostingOffsets(termStats);
+			clone.input = (IndexInput) input.Clone();
+			clone.termStats = new LexiconEntry(termStats);
 			clone.currentWord = (WordBuffer) currentWord.Clone();
 			clone.previousWord = (WordBuffer) previousWord.Clone();
 			clone.seekWord = null;

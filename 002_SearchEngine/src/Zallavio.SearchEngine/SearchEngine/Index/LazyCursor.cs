@@ -1,9 +1,8 @@
 using System;
 using Zallavio.SearchEngine.DataAccess;
-using Blocks;
-using SearchIndexAccess;
+using Zallavio.SearchEngine.DA3.FS;
 
-namespace Lazy{
+namespace Zallavio.SearchEngine.Index{
 	
 	/// <summary>A <see cref="BlockPostingsCursor" /> that opens its index files only
 	/// when it is first used.
@@ -14,7 +13,7 @@ namespace Lazy{
 		private long positionsPointer;
 		private long postingsPointer;
 
-		public LazyCursor(SearchIndexCatalog index, long positionsPointer, long postingsPointer) : base(index, false)
+		public LazyCursor(SliceReader index, long positionsPointer, long postingsPointer) : base(index, false)
 		{
 			this.positionsPointer = positionsPointer;
 			this.postingsPointer = postingsPointer;
@@ -25,8 +24,8 @@ namespace Lazy{
 			if (pending)
 			{
 				pending = false;
-				BlockInput = (IndexFileReader) Index.SecondaryIndexFile.Clone();
-				Input = (IndexFileReader) Index.PrimaryIndexFile.Clone();
+				BlockInput = (IndexInput) Index.SecondaryIndexFile.Clone();
+				Input = (IndexInput) Index.PrimaryIndexFile.Clone();
 				BlockInput.Seek(positionsPointer);
 				Input.Seek(postingsPointer);
 			}
@@ -56,7 +55,7 @@ namespace Lazy{
 			return base.Read(docs, freqs);
 		}
 
-		public override void Seek(DocumentId id)
+		public override void Seek(WordCursor id)
 		{
 			EnsureInitialized();
 			base.Seek(id);
@@ -68,7 +67,7 @@ namespace Lazy{
 			base.Seek(word);
 		}
 
-		public override void Seek(Word word, PostingOffsets ti)
+		public override void Seek(Word word, LexiconEntry ti)
 		{
 			EnsureInitialized();
 			base.Seek(word, ti);
@@ -92,16 +91,16 @@ namespace Lazy{
 			return base.SkipTo(target);
 		}
 
-		public override int GetPosition()
+		public override int NextPosition()
 		{
 			EnsureInitialized();
-			return base.GetPosition();
+			return base.NextPosition();
 		}
 
-		public override void Restart()
+		public override void RecordPositionPtr()
 		{
 			EnsureInitialized();
-			base.Restart();
+			base.RecordPositionPtr();
 		}
 
 		public override void Rewind()

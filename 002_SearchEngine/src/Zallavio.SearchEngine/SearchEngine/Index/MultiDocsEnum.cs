@@ -1,25 +1,25 @@
 using System;
 using Zallavio.SearchEngine.DataAccess;
 
-namespace Merging{
+namespace Zallavio.SearchEngine.Index{
 	
 	/// <summary> Merges the words of several sub-indexes into one ordered enumeration,
 	/// summing the frequencies of equal words.
 	/// </summary>
-	internal class MultiWordCursor : DocumentId
+	internal class MultiWordCursor : WordCursor
 	{
 		private WordQueue queue;
 		private Word word;
 		private int frequency;
-		private PostingOffsets termStats;
+		private LexiconEntry termStats;
 
-		public MultiWordCursor(DocumentAccess.DocumentAccessBase[] readers, int[] starts)
+		public MultiWordCursor(IndexReader[] readers, int[] starts)
 		{
 			queue = new WordQueue(readers.Length);
 			for (int i = 0; i < readers.Length; i++)
 			{
-				DocumentAccess.DocumentAccessBase reader = readers[i];
-				DocumentId cursor = reader.CreateLocator();
+				IndexReader reader = readers[i];
+				WordCursor cursor = reader.CreateLocator();
 				MergeSource source = new MergeSource(starts[i], cursor, reader);
 				if (source.Next())
 					queue.Put(source);
@@ -73,7 +73,7 @@ namespace Merging{
 			return word;
 		}
 
-		internal override PostingOffsets GetTermStats()
+		internal override LexiconEntry GetTermStats()
 		{
 			return termStats;
 		}

@@ -1,18 +1,15 @@
 using System;
 using Zallavio.SearchEngine.DataAccess;
-using Postings;
-using PostingLists;
-using SearchIndexAccess;
-using Lazy;
+using Zallavio.SearchEngine.DA3.FS;
 
-namespace Blocks{
+namespace Zallavio.SearchEngine.Index{
 	
 	/// <summary>Enumerates the documents that contain a term, together with the
 	/// word positions inside each document.
 	/// </summary>
-	internal class BlockPostingsCursor : PostingsCursor, IPostingIterator, IPostingList, ICloneable
+	internal class BlockPostingsCursor : PostingsCursor, IWordPositions, IPostingList, ICloneable
 	{
-		internal IndexFileReader BlockInput;
+		internal IndexInput BlockInput;
 		private int remaining;
 		private int currentPosition;
 		private int positionsRead;
@@ -22,27 +19,27 @@ namespace Blocks{
 		private long pendingPointer;
 		private int pendingSkip;
 
-		public int GetDocCount()
+		public int CurrentPosition
 		{
-			return currentPosition;
+			get { return currentPosition; }
 		}
 
 		public int GetBlockRemaining()
 		{
-			return GetCurrentDocId() - positionsRead;
+			return Freq() - positionsRead;
 		}
 
-		public BlockPostingsCursor(SearchIndexCatalog index) : this(index, true)
+		public BlockPostingsCursor(SliceReader index) : this(index, true)
 		{
 		}
 
-		public BlockPostingsCursor(SearchIndexCatalog index, bool openInput) : base(index, openInput)
+		public BlockPostingsCursor(SliceReader index, bool openInput) : base(index, openInput)
 		{
 			if (openInput)
-				BlockInput = (IndexFileReader) Index.SecondaryIndexFile.Clone();
+				BlockInput = (IndexInput) Index.SecondaryIndexFile.Clone();
 		}
 
-		public override void Seek(Word word, PostingOffsets ti)
+		public override void Seek(Word word, LexiconEntry ti)
 		{
 			base.Seek(word, ti);
 			if (ti != null)
@@ -93,11 +90,11 @@ namespace Blocks{
 			return cursor;
 		}
 
-		public virtual int GetPosition()
+		public virtual int NextPosition()
 		{
 			remaining--;
 			positionsRead++;
-			return currentPosition += BlockInput.ReadInt();
+			return currentPosition += BlockInput.ReadVInt();
 		}
 
 		protected internal override void OnEntrySkipped()
@@ -140,7 +137,7 @@ namespace Blocks{
 			positionsRead = markedPositionsRead;
 		}
 
-		public virtual void Restart()
+		public virtual void RecordPositionPtr()
 		{
 			markedPointer = BlockInput.GetFilePointer();
 			markedPosition = currentPosition;

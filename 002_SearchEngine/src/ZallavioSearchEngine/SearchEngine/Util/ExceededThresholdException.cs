@@ -1,20 +1,20 @@
 using System;
 using System.Resources;
 
-namespace ThresholdErrors
+namespace Zallavio.SearchEngine.Utils
 {
   /// <summary>
   /// Exception thrown when indexing process exceeds given thresholds
   /// (e.g page or file size)
   /// </summary>
-  abstract class ThresholdExceptionBase : ApplicationException
+  abstract class CountedException : ApplicationException
   {
     public Zallavio.SearchEngine.Configuration GetConfiguration()
     {
       return configuration;
     }
 
-    public ThresholdExceptionBase(Zallavio.SearchEngine.Configuration configuration)
+    public CountedException(Zallavio.SearchEngine.Configuration configuration)
     {
       this.configuration = configuration;
     }
@@ -45,7 +45,7 @@ namespace ThresholdErrors
     /// <summary>
     /// Handles thrown exceptions that are related to page extraction
     /// </summary>
-    internal static void ThrowReaderThresholdException(Exception e, Zallavio.SearchEngine.Configuration configuration)
+    internal static void incrementCountReader(Exception e, Zallavio.SearchEngine.Configuration configuration)
     {
       readerThresholdCount++;
       if (readerThresholdCount >= configuration.ReaderExceptionsThreshold)
