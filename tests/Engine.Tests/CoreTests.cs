@@ -6,6 +6,9 @@ using System.Reflection;
 using System.Text;
 using Xunit;
 using Zallavio.SearchEngine;
+using FSDirectory = Zallavio.SearchEngine.DA3.FS.FSDirectory;
+using DeletedDocuments = Zallavio.SearchEngine.DA3.FS.DeletedDocuments;
+using Zallavio.SearchEngine.Index;
 using Zallavio.SearchEngine.DataAccess;
 using Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
 using Zallavio.SearchEngine.Events;
@@ -79,6 +82,47 @@ public class CoreTests : IDisposable
         File.WriteAllText(Path.Combine(dir, "configuration.xml"), "<Configuration><IndexVersion>2008</IndexVersion></Configuration>");
         Assert.False(IndexConvertor.IsIndexFormatCurrent(dir));
         Assert.False(IndexConvertor.Isv2010IndexFormat(dir));
+    }
+
+    [Fact]
+    public void V2010IndexIsConvertedToTheCurrentFormat()
+    {
+        Configuration old = NewConfiguration();
+        old.indexVersion = 2010;
+        new ConfigurationManager(dir).SaveSettings(old);
+        XmlDataAccess da = new XmlDataAccess(old);
+        da.AddLocation(LocationCategoryRecord.CreateLocationCategoryRecord("Docs", ""));
+        FSDirectory fs = FSDirectory.GetDirectory(dir, Configuration.indexingIOBufferSize);
+        SliceCollection slices = new SliceCollection(fs, old);
+        Slice slice = new Slice(fs, old, slices.IncrementSliceCounter(), 2, false);
+        slices.Add(slice);
+        slices.Write();
+        using (DWriter writer = new DWriter(slice.Id, fs, old))
+        {
+            foreach (string name in new[] { "a", "b" })
+            {
+                DocumentRecord record = new DocumentRecord("http://127.0.0.1/" + name + ".html");
+                record.DocumentId = name == "a" ? 0 : 1;
+                record.Title = "Title " + name;
+                record.LocationCategory = da.GetLocationCategoryRecord("Docs");
+                writer.AddDocument(record);
+            }
+        }
+        Assert.True(IndexConvertor.Isv2010IndexFormat(dir));
+
+        IndexConvertor.Convertv2010(dir);
+
+        Assert.True(IndexConvertor.IsIndexFormatCurrent(dir));
+        Configuration conf = NewConfiguration();
+        DeletedDocuments deleted = new DeletedDocuments(slice);
+        using (DReader reader = new DReader(slice.Id, FSDirectory.GetDirectory(dir, 1024), deleted, conf, da.XmlLocationTable, da.XmlContentTable, da.XmlSecurityGroupTable))
+        {
+            DocumentRecord b = reader.GetDocument("http://127.0.0.1/b.html");
+            Assert.Equal("Title b", b.Title);
+            Assert.Equal("Docs", b.LocationCategory.Name);
+            Assert.Empty(b.SecurityGroups);
+            Assert.Equal("Title a", reader.GetDocument(0).Title);
+        }
     }
 
     [Fact]

@@ -27,19 +27,15 @@ namespace Zallavio.SearchEngine
         public void RetrieveConfiguration(Configuration configuration)
         {
             string file = Path.Combine(indexDirectory, fileName);
+            configuration.indexVersion = DataAccess.IndexConvertor.GetIndexVersion(indexDirectory);
             if (File.Exists(file))
             {
                 XmlDocument doc = new XmlDocument();
                 doc.Load(file);
                 foreach (XmlNode node in doc.DocumentElement.ChildNodes)
                 {
-                    if (!(node is XmlElement))
+                    if (!(node is XmlElement) || node.Name == versionElement)
                         continue;
-                    if (node.Name == versionElement)
-                    {
-                        configuration.indexVersion = int.Parse(node.InnerText, CultureInfo.InvariantCulture);
-                        continue;
-                    }
                     PropertyInfo prop = typeof(Configuration).GetProperty(node.Name);
                     if (prop != null && IsSaved(prop))
                         prop.SetValue(configuration, ReadValue(prop.PropertyType, (XmlElement)node), null);
