@@ -247,12 +247,6 @@ namespace Zallavio.SearchEngine.DataAccess
                 File.Delete(file);
         }
 
-        /// <summary>Whether the index was last marked valid.</summary>
-        public bool IsIndexValid()
-        {
-            return File.Exists(Path.Combine(indexDirectory, validIndexFileName));
-        }
-
         /// <summary>Sets (the time now) or clears the mark of a process holding the index lock.</summary>
         public void MarkIndexLocked(bool locked)
         {
