@@ -5,7 +5,6 @@ using System.Net;
 using System.Text;
 using Zallavio.SearchEngine.Events;
 using Zallavio.SearchEngine.Documents;
-using LtUNgk5pofmn4MkkY0k7;
 using Zallavio.SearchEngine.DataAccess;
 using Zallavio.SearchEngine;
 
@@ -42,8 +41,8 @@ namespace SiteIndexing
         {
           StringBuilder stringBuilder = new StringBuilder();
           stringBuilder.Append(key.Scheme.ToString());
-          stringBuilder.Append(StringLookup.oCI5palCjwQ(1485122322 ^ 1485128682));
-          stringBuilder.Append(key.Host.ToString());
+          stringBuilder.Append("://");
+          stringBuilder.Append(key.Authority);
           stringBuilder.Append(str1);
           string str2 = stringBuilder.ToString();
           arrayList.Add((object) str2);
@@ -84,9 +83,9 @@ namespace SiteIndexing
     private Stream OpenExclusionFile(Uri siteUri)
     {
       StringBuilder stringBuilder = new StringBuilder(siteUri.Scheme);
-      stringBuilder.Append(StringLookup.oCI5palCjwQ(264028389 ^ 264022045));
-      stringBuilder.Append(siteUri.Host);
-      stringBuilder.Append(StringLookup.oCI5palCjwQ(unchecked (1992959779 - -2018949166) ^ -283068845));
+      stringBuilder.Append("://");
+      stringBuilder.Append(siteUri.Authority);
+      stringBuilder.Append("/robots.txt");
       Uri uri = new Uri(stringBuilder.ToString());
       Stream stream = (Stream) null;
       WebException webException = Reader.TestUri(uri, this.Config, this.eventNotifier);
@@ -117,23 +116,23 @@ namespace SiteIndexing
         bool flag4 = false;
         flag3 = false;
         int num;
-        for (num = 0; num < arrayList4.Count && ((string) arrayList4[num]).IndexOf(StringLookup.oCI5palCjwQ(-1444704922 ^ -1444682630)) > -1; ++num)
+        for (num = 0; num < arrayList4.Count && ((string) arrayList4[num]).IndexOf("User-agent:") > -1; ++num)
         {
-          string str = ((string) arrayList4[num]).Substring(((string) arrayList4[num]).IndexOf(StringLookup.oCI5palCjwQ(192486787 ^ 192509087)) + 11 + 1).Trim();
-          if (str == StringLookup.oCI5palCjwQ(856988913 ^ 857011655))
+          string str = ((string) arrayList4[num]).Substring(((string) arrayList4[num]).IndexOf("User-agent:") + 11 + 1).Trim();
+          if (str == "ZallavioRobot")
           {
             flag4 = true;
             flag2 = true;
           }
-          else if (str == StringLookup.oCI5palCjwQ(-613141462 ^ -613130882))
+          else if (str == "*")
             flag3 = true;
         }
         int index;
         if (flag4)
         {
-          for (; num < arrayList4.Count && ((string) arrayList4[num]).IndexOf(StringLookup.oCI5palCjwQ(853634234 ^ 853607904)) > -1; ++num)
+          for (; num < arrayList4.Count && ((string) arrayList4[num]).IndexOf("Disallow:") > -1; ++num)
           {
-            if ((index = ((string) arrayList4[num]).IndexOf(StringLookup.oCI5palCjwQ(-1294188530 >> 4 ^ -80892582)) + 9 + 1) < arrayList4[num].ToString().Length)
+            if ((index = ((string) arrayList4[num]).IndexOf("Disallow:") + 9 + 1) < arrayList4[num].ToString().Length)
             {
               string str = ((string) arrayList4[num]).Substring(index).Trim();
               if (str != "")
@@ -143,11 +142,11 @@ namespace SiteIndexing
         }
         else if (flag3)
         {
-          for (; num < arrayList4.Count && ((string) arrayList4[num]).IndexOf(StringLookup.oCI5palCjwQ(-562401178 ^ -562423492)) > -1; ++num)
+          for (; num < arrayList4.Count && ((string) arrayList4[num]).IndexOf("Disallow:") > -1; ++num)
           {
-            if ((index = ((string) arrayList4[num]).IndexOf(StringLookup.oCI5palCjwQ(1827713826 ^ 1827723896)) + 9 + 1) < arrayList4[num].ToString().Length)
+            if ((index = ((string) arrayList4[num]).IndexOf("Disallow:") + 9 + 1) < arrayList4[num].ToString().Length)
             {
-              string str = ((string) arrayList4[num]).Substring(((string) arrayList4[num]).IndexOf(StringLookup.oCI5palCjwQ(-308158317 ^ -308180535)) + 9 + 1).Trim();
+              string str = ((string) arrayList4[num]).Substring(((string) arrayList4[num]).IndexOf("Disallow:") + 9 + 1).Trim();
               if (str != "")
                 arrayList3.Add((object) str);
             }

@@ -1,11 +1,5 @@
-using Zallavio.SearchEngine.Bespoke;
 using Zallavio.SearchEngine.DataAccess;
-using Zallavio.SearchEngine.DataAccess.Fields;
 using Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
-using Zallavio.SearchEngine.DataAccess.Indexing;
-using Zallavio.SearchEngine.Diagnostics;
-using Zallavio.SearchEngine.Index.IndexableSources.IndexableInfos;
-using Zallavio.SearchEngine.Preprocessing.HtmlSanitizers;
 using System;
 using System.Data;
 using System.Globalization;

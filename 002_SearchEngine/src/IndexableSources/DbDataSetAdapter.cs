@@ -1,0 +1,37 @@
+using System.Data;
+using System.Data.Common;
+
+namespace Zallavio.SearchEngine.Index.IndexableSources
+{
+    /// <summary>
+    /// Pages the result of a query through an ADO.NET provider (SQL Server, OLE DB, Oracle).
+    /// </summary>
+    internal class DbDataSetAdapter : IDataSetAdapter
+    {
+        private DbProviderFactory factory;
+        private string connectionString;
+        private string query;
+
+        public DbDataSetAdapter(DbProviderFactory factory, string connectionString, string query)
+        {
+            this.factory = factory;
+            this.connectionString = connectionString;
+            this.query = query;
+        }
+
+        public DataSet GetDataSet(int start, int count)
+        {
+            using (DbConnection connection = factory.CreateConnection())
+            {
+                connection.ConnectionString = connectionString;
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = query;
+                DbDataAdapter adapter = factory.CreateDataAdapter();
+                adapter.SelectCommand = command;
+                DataSet dataSet = new DataSet();
+                adapter.Fill(dataSet, start, count, "Table");
+                return dataSet;
+            }
+        }
+    }
+}
