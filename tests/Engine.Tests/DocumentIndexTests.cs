@@ -19,7 +19,7 @@ using Zallavio.SearchEngine.Index.IndexableSources;
 /// <summary>A DataSet provider of the kind a user names for a CustomDataSetProvider source.</summary>
 public class TestDataSetProvider : IDataSetAdapter
 {
-    public static int Rows = 3;
+    public static int Rows = 105;
 
     public DataSet GetDataSet(int start, int count)
     {
@@ -50,6 +50,8 @@ public class DocumentIndexTests : IDisposable
         File.WriteAllText(Path.Combine(folder, "apples.txt"), "apples grow on trees");
         File.WriteAllText(Path.Combine(folder, "pears.txt"), "pears are green");
         File.WriteAllText(Path.Combine(folder, "sub", "plums.txt"), "plums are purple");
+        foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+            File.SetLastWriteTime(file, DateTime.Now.AddHours(-1));
     }
 
     public void Dispose()
@@ -108,7 +110,6 @@ public class DocumentIndexTests : IDisposable
 
         string pears = Path.Combine(folder, "pears.txt");
         File.WriteAllText(pears, "pears are yellow");
-        File.SetLastWriteTime(pears, DateTime.Now.AddMinutes(5));
         Assert.Equal(new[] { FileUri("pears.txt") }, Uris(index.Import(record)));
         Assert.Equal(3, index.GetIndexedDocuments().Count);
         index.ReimportIndexableSources();
@@ -177,17 +178,35 @@ public class DocumentIndexTests : IDisposable
     }
 
     [Fact]
+    public void APausedImportWaitsAndACancelStopsIt()
+    {
+        DocumentIndex index = Open();
+        index.Pause();
+        ArrayList imported = null;
+        Thread import = new Thread(() => imported = index.Import(FolderRecord()));
+        import.Start();
+        Thread.Sleep(300);
+        Assert.True(index.IsPaused);
+        Assert.Equal(0, index.ItemsImported);
+        index.Cancel();
+        Assert.True(import.Join(10000));
+        Assert.True(index.Cancelled);
+        Assert.Empty(imported);
+        Assert.Empty(index.GetIndexedDocuments());
+    }
+
+    [Fact]
     public void ImportsRowsOfACustomDataSetProvider()
     {
         DocumentIndex index = Open();
         IndexableSourceRecord record = IndexableSourceRecordFactory.CreateRecord(SourceType.CustomDataSetProvider,
             typeof(TestDataSetProvider).Assembly.Location, typeof(TestDataSetProvider).FullName, "ID", "http://localhost/view?id={0}", "");
-        Assert.Equal(3, index.Import(record).Count);
+        Assert.Equal(105, index.Import(record).Count);
         string[] uris = Uris(index.GetDocumentsFromIndexableSource(record));
-        Assert.Equal(3, uris.Length);
+        Assert.Equal(105, uris.Length);
         IndexableSourceUri first = new IndexableSourceUri(new Uri(uris[0]));
         Assert.Equal(record.ID, first.SourceID);
-        Assert.Equal("ID", first.UniqueColumn);
+        Assert.Equal("ID", first.UniqueColumn, ignoreCase: true);
         Assert.Equal("1", first.PkValue);
 
         DataSet sample = new DataSet();

@@ -20,7 +20,6 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
         private ArrayList exclusions = new ArrayList();
         private string startHost;
         private string domain;
-        private ArrayList indexedLinks;
 
         public WebsiteSource(Configuration configuration, IndexableSourceRecord record) : base(configuration, record)
         {
@@ -42,20 +41,16 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
             queue.Enqueue(new CrawlQueueItem(start.AbsoluteUri, true, null));
             seen[start.AbsoluteUri] = true;
             index.StartUri = start.AbsoluteUri;
-            configuration.CentralEventDispatcher.Action += CollectLinksOfIndexedDocument;
             try
             {
                 while (queue.Count > 0 && !index.Cancelled)
                 {
                     CrawlQueueItem item = (CrawlQueueItem)queue.Dequeue();
                     index.ItemsToImportTotal = index.ItemsImported + queue.Count + 1;
-                    indexedLinks = null;
                     Document document = new Document(index.GetImportRecord(item.Uri, record.ID), configuration);
                     if (!handler(document))
                         break;
-                    ArrayList links = indexedLinks;
-                    if (links == null)
-                        links = document.docText != null ? document.docText.Links : ReadLinks(item.Uri);
+                    ArrayList links = document.docText != null ? document.docText.Links : ReadLinks(document);
                     CrawlQueueItem page = new CrawlQueueItem(item.Uri, true, links, item.ParentUri);
                     foreach (Uri link in page.Links)
                     {
@@ -72,23 +67,18 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
             }
             finally
             {
-                configuration.CentralEventDispatcher.Action -= CollectLinksOfIndexedDocument;
                 index.StartUri = null;
             }
         }
 
-        /// <summary>Keeps the links of the page the Indexer has just read, before it lets go of its text.</summary>
-        private void CollectLinksOfIndexedDocument(object sender, ActionEventArgs e)
+        /// <summary>
+        /// Reads the links of a web page the Indexer has read and let go of (or left unread, being unchanged since it was indexed).
+        /// </summary>
+        private ArrayList ReadLinks(Document indexed)
         {
-            Document document = e.ActionData.Data as Document;
-            if (e.ActionData.Name == ActionName.DocumentIndexed && document != null && document.docText != null)
-                indexedLinks = document.docText.Links;
-        }
-
-        /// <summary>Reads a page that was not indexed (e.g. unchanged since it was) for its links.</summary>
-        private ArrayList ReadLinks(string url)
-        {
-            Document document = new Document(url, configuration);
+            if (indexed.DocumentRecord.FileType != "html" && indexed.DocumentRecord.FileType != "")
+                return null;
+            Document document = new Document(indexed.Uri.AbsoluteUri, configuration);
             try
             {
                 document.ReadText();

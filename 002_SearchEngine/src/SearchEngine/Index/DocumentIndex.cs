@@ -52,7 +52,6 @@ namespace Zallavio.SearchEngine.Index
             lockKeeper.AcquireLock();
             directory = FSDirectory.GetDirectory(configuration.IndexDirectory, Configuration.indexingIOBufferSize);
             hardSlices = new SliceCollection(directory, configuration);
-            hardSlices.Read();
             bufferedSlices = new SliceCollection(null, configuration);
             CreateIndexer();
         }
@@ -488,18 +487,17 @@ namespace Zallavio.SearchEngine.Index
         public void DeleteIndex(bool deleteConfiguration)
         {
             indexer.Close();
-            foreach (string file in System.IO.Directory.GetFiles(configuration.IndexDirectory))
-            {
-                string name = Path.GetFileName(file);
-                bool isConfigFile = Array.IndexOf(Indexer.ConfigFiles, name) > -1;
-                if (isConfigFile ? deleteConfiguration && name != XmlDataAccess.stateFileName
-                    : name == SliceCollection.FileName || Array.IndexOf(Indexer.FileExtensions, Path.GetExtension(name).TrimStart('.')) > -1)
-                    File.Delete(file);
-            }
             hardSlices.Clear();
             bufferedSlices.Clear();
+            hardSlices.Write();
             if (deleteConfiguration)
+            {
+                foreach (string name in Indexer.ConfigFiles)
+                    if (name != XmlDataAccess.stateFileName && File.Exists(Path.Combine(configuration.IndexDirectory, name)))
+                        File.Delete(Path.Combine(configuration.IndexDirectory, name));
                 dataAccess = new XmlDataAccess(configuration);
+            }
+            // a new Indexer deletes the files of the slices no longer in the index
             CreateIndexer();
         }
 
@@ -507,6 +505,7 @@ namespace Zallavio.SearchEngine.Index
         public void Close()
         {
             indexer.Close();
+            directory.CloseOpenStreams();
             lockKeeper.ReleaseLock();
         }
 
