@@ -35,14 +35,14 @@ namespace Zallavio.SearchEngine.Search
                     index++;
                     continue;
                 }
-                if (highVal != wordPositions[index].CurrentPosition - (index * 2)
+                if (highVal != wordPositions[index].CurrentPosition - index
                     && haveRead[index]++ < wordPositions[index].Freq())
                 {
                     wordPositions[index].RecordPositionPtr();
                     wordPositions[index].NextPosition();
 
                 }
-                else if (haveRead[index] >= wordPositions[index].Freq() && !(highVal == wordPositions[index].CurrentPosition - (index * 2)))
+                else if (haveRead[index] >= wordPositions[index].Freq() && !(highVal == wordPositions[index].CurrentPosition - index))
                 {
                     return false;
                 }
@@ -62,9 +62,9 @@ namespace Zallavio.SearchEngine.Search
                     index++;
                     continue;
                 }
-                if (wordPositions[index].CurrentPosition - (index * 2) > highVal)
+                if (wordPositions[index].CurrentPosition - index > highVal)
                 {
-                    highVal = wordPositions[index].CurrentPosition - (index * 2);
+                    highVal = wordPositions[index].CurrentPosition - index;
                 }
                 index++;
             }
@@ -76,7 +76,7 @@ namespace Zallavio.SearchEngine.Search
                     y++;
                     continue;
                 }
-                highestMatch &= (highVal == wordPositions[y].CurrentPosition - (y * 2));
+                highestMatch &= (highVal == wordPositions[y].CurrentPosition - y);
                 y++;
             }
             return highestMatch;

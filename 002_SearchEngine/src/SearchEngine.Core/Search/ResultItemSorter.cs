@@ -153,8 +153,6 @@ namespace Zallavio.SearchEngine.Search {
             {
                 var aLocation = a.CustomDataDictionary[parameters.SearchOptions.SortBy.Field];
                 var bLocation = b.CustomDataDictionary[parameters.SearchOptions.SortBy.Field];
-                double aDistance = origin.DistanceTo(new Coordinates(aLocation));
-                double bDistance = origin.DistanceTo(new Coordinates(bLocation));
                 if (aLocation == null && bLocation == null)
                 {
                     return 0;
@@ -169,6 +167,8 @@ namespace Zallavio.SearchEngine.Search {
                 }
                 else
                 {
+                    double aDistance = origin.DistanceTo(new Coordinates(aLocation));
+                    double bDistance = origin.DistanceTo(new Coordinates(bLocation));
                     if (parameters.SearchOptions.SortBy.Direction ==
                         System.ComponentModel.ListSortDirection.Ascending)
                         return aDistance.CompareTo(bDistance);

@@ -25,7 +25,6 @@ namespace Zallavio.SearchEngine.Utils
 			IWordPositions poses = this[0];
 			poses.SkipTo(docID);
 			rValue = poses.NextPosition();
-			poses.Close();
 			return rValue;
 			
 		}
