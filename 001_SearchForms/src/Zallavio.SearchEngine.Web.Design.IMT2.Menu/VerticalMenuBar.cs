@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Zallavio.SearchEngine.Web.Design.ContentDash;
 using Zallavio.SearchEngine.Web.Design.IMT2.Content;
 
 namespace Zallavio.SearchEngine.Web.Design.IMT2.Menu

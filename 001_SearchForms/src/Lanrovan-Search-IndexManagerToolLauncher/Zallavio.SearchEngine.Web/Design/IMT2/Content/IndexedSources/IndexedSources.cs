@@ -39,7 +39,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources
             base.Deactivate(ref cancel);
 		}
 
-		public override void SetModel(Zallavio.SearchEngine.Web.Model.IndexModel model)
+		public override void SetModel(IndexModel model)
 		{
 			if (this.model != null)
 				this.model.SourceListInvalidated -= new EventHandler(model_SourceListInvalidated);
