@@ -77,7 +77,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources.AddSource
 
                 addForm.TestConnection += addForm_TestConnection;
                 addForm.ShowErrorLog += addForm_ShowErrorLog;
-                addForm.ShowDialog();
+                addForm.ShowDialog(callerForm);
                 addForm.Dispose();
 
                 model.ReaderExceptionOccurred -= model_ReaderExceptionOccurred;

@@ -43,7 +43,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources.AddSource
                 longRec = longRec.Substring(0, 60) + "...";
             deleteForm = new DeleteSourceForm(longRec);
             deleteForm.Delete += deleteForm_Delete;
-            deleteForm.ShowDialog();
+            deleteForm.ShowDialog(callerForm);
             deleteForm.Dispose();
             deleteForm.Delete -= deleteForm_Delete;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Zallavio.SearchEngine.Index;
 using Zallavio.SearchEngine.DataAccess;
-using ReaderReport = Zallavio.SearchEngine.Reader.ReaderReport;
 using Zallavio.SearchEngine.Documents;
 
 namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources.AddSourceForm_Actions
@@ -32,7 +31,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources.AddSource
         {
             Document doc = model.GetDocument(documentUri);
             showForm = new ShowDocumentForm(doc, model);
-            showForm.ShowDialog();
+            showForm.ShowDialog(callerForm);
             didAction = true;
         }
     }

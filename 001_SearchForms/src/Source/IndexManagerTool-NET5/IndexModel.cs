@@ -702,7 +702,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
             ConfigurationManager manager = new ConfigurationManager(config.IndexDirectory);
             manager.SaveSettings(config);
 
-            idx = new DocumentIndex(Configuration);
+            CreateNewDocumentIndex();
 
         }
 

@@ -78,7 +78,7 @@ namespace Zallavio.SearchEngine
             return GetConfigurationProperties(typeof(Configuration));
         }
 
-        internal static Hashtable GetConfigurationProperties(Type type)
+        public static Hashtable GetConfigurationProperties(Type type)
         {
             Hashtable categories = new Hashtable();
             foreach (PropertyInfo prop in type.GetProperties())

@@ -7,7 +7,6 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
 using System.Reflection;
-using Zallavio.SearchEngine.Web.Windows.Service;
 
 namespace Zallavio.SearchEngine.Web.ConfigurationEditor.Windows
 {
@@ -17,11 +16,11 @@ namespace Zallavio.SearchEngine.Web.ConfigurationEditor.Windows
 		/// Required designer variable.
 		/// </summary>
 		private System.ComponentModel.Container components = null;
-		private Configuration _configuration = null;
+		private object _configuration = null;
 		private System.Collections.Hashtable propertyControls = new Hashtable();
 		private bool ignoreControlChangeEvents = false;
 		private System.Windows.Forms.Panel ScrollPanel;
-        public Configuration Configuration
+        public object Configuration
         {
             get
             {
@@ -35,7 +34,7 @@ namespace Zallavio.SearchEngine.Web.ConfigurationEditor.Windows
             }
         }
 
-        public EditorControl(Configuration conf)
+        public EditorControl(object conf)
 		{
 			InitializeComponent();
             Configuration = conf;
@@ -100,7 +99,7 @@ namespace Zallavio.SearchEngine.Web.ConfigurationEditor.Windows
 			System.Windows.Forms.Control newEditor = null;
 
 			#region Nicified
-			Hashtable config = ConfigurationManager.GetConfigurationProperties();
+			Hashtable config = ConfigurationManager.GetConfigurationProperties(_configuration == null ? typeof(Configuration) : _configuration.GetType());
 
 			ArrayList cats = new ArrayList(config.Keys);
 			cats.Sort();
@@ -121,7 +120,7 @@ namespace Zallavio.SearchEngine.Web.ConfigurationEditor.Windows
 				//make groupbox
 				box = new System.Windows.Forms.GroupBox();
 				box.Text = cat;
-				this.Font = ((System.Drawing.Font)(new System.Drawing.Font("Segoe UI", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)))));
+				box.Font = ((System.Drawing.Font)(new System.Drawing.Font("Segoe UI", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)))));
 				
 				ScrollPanel.Controls.Add(box);
 				curYPos = 0;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources.AddSourceForm_Actions;
 using Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
 using System.Drawing;
-using Zallavio.SearchEngine.Utility;
 
 namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources
 {
@@ -39,7 +38,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources
             base.Deactivate(ref cancel);
 		}
 
-		public override void SetModel(Zallavio.SearchEngine.Web.Model.IndexModel model)
+		public override void SetModel(IndexModel model)
 		{
 			if (this.model != null)
 				this.model.SourceListInvalidated -= new EventHandler(model_SourceListInvalidated);
