@@ -52,6 +52,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources
         public void SelectAllItem()
         {
             sourceList.SelectedItems.Clear();
+            allItemControl.ClearSelection();
             allItemControl.SelectItem();
         }
 
