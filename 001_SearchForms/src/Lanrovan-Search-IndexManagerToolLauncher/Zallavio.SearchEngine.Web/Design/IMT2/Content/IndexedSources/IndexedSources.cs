@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources.AddSourceForm_Actions;
 using Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
 using System.Drawing;
-using Zallavio.SearchEngine.Utility;
 
 namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources
 {
