@@ -759,7 +759,7 @@ namespace Zallavio.SearchEngine.Index
                 //create DataSetBasedSources
                 ArrayList indexableSourceInfoCollection = dataAccess.GetIndexableSourceRecords();
 
-                foreach (IndexableSourceRecords.IndexableSourceRecord record in indexableSourceInfoCollection)
+                foreach (DataAccess.IndexableSourceRecords.IndexableSourceRecord record in indexableSourceInfoCollection)
                 {
                     IIndexableSource indexableSource = this._IndexableSourceFactory.CreateIndexableSource(this.Configuration, record);
                     if (indexableSource is DataSetBasedSource)
