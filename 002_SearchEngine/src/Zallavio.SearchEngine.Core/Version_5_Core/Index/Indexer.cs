@@ -9,6 +9,7 @@ using Zallavio.SearchEngine.Utils;
 using System.Net;
 using Zallavio.SearchEngine.Index.IndexableSources;
 using Zallavio.SearchEngine.Events;
+using IndexableSourceRecords = Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
 
 namespace Zallavio.SearchEngine.Index
 {
