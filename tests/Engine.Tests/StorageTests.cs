@@ -78,6 +78,14 @@ public class StorageTests : IDisposable
             Assert.Equal(2, Postings(reader, "banana").Length);
             Assert.Single(reader.LookupPrefix("ch"));
 
+            // the forward index gives the document's words back in order
+            Zallavio.SearchEngine.Utils.IntList forward = reader.FilterDocumentIds(record.DocumentId, reader.GetDocumentIds());
+            System.Collections.Hashtable words = reader.ResolveEntries(record.DocumentId, forward);
+            string text = "";
+            foreach (int entry in forward)
+                text += words[entry] + " ";
+            Assert.Equal("banana cherry ", text);
+
             IWordPositions apple = reader.CreateSeeker();
             apple.Seek(new Word("apple"));
             Assert.True(apple.MoveNext());
@@ -108,6 +116,17 @@ public class StorageTests : IDisposable
             Assert.Equal(a, reader.GetDocument(Postings(reader, "apple")[0]).Uri.AbsoluteUri);
         }
         Assert.Single(new SliceCollection(FSDirectory.GetDirectory(dir, 4096), config));
+    }
+
+    [Fact]
+    public void UnreadableDocumentsPastTheThresholdStopIndexing()
+    {
+        config.ReaderExceptionsThreshold = 1;
+        Indexer indexer = OpenIndexer();
+        ZallavioFatalException e = Assert.Throws<ZallavioFatalException>(() =>
+            indexer.IndexDocument(new Document(new Uri(Path.Combine(dir, "missing.txt")).AbsoluteUri, config), true, null, true, null));
+        Assert.True(e.CausedByThresholdReaderPassed);
+        indexer.Close();
     }
 
     [Fact]
