@@ -9,6 +9,7 @@ using Zallavio.SearchEngine.Utils;
 using System.Net;
 using Zallavio.SearchEngine.Index.IndexableSources;
 using Zallavio.SearchEngine.Events;
+using IndexableSourceRecords = Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
 
 namespace Zallavio.SearchEngine.Index
 {
@@ -759,7 +760,7 @@ namespace Zallavio.SearchEngine.Index
                 //create DataSetBasedSources
                 ArrayList indexableSourceInfoCollection = dataAccess.GetIndexableSourceRecords();
 
-                foreach (DataAccess.IndexableSourceRecords.IndexableSourceRecord record in indexableSourceInfoCollection)
+                foreach (IndexableSourceRecords.IndexableSourceRecord record in indexableSourceInfoCollection)
                 {
                     IIndexableSource indexableSource = this._IndexableSourceFactory.CreateIndexableSource(this.Configuration, record);
                     if (indexableSource is DataSetBasedSource)
