@@ -75,7 +75,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
         {
             wrappedRecord = record;
             name = record.Name;
-            root = null;
+            root = record.Root;
         }
 
         public string Name 
@@ -130,6 +130,8 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
                     ((LocationCategoryRecord)WrappedSecurityGroup).Root = root;
                 if (wrappedRecord != null && wrappedRecord is LocationCategoryRecord)
                     WrappedLocation.Root = root;
+                if (wrappedRecord != null && wrappedRecord is ContentCategoryRecord)
+                    WrappedContentCategory.Root = root;
                 if (root != old)
                     OnPropertyChanged(this, e);  
 
@@ -140,6 +142,8 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
                         ((LocationCategoryRecord)WrappedSecurityGroup).Root = root;
                     if (wrappedRecord != null && wrappedRecord is LocationCategoryRecord)
                         WrappedLocation.Root = root;
+                    if (wrappedRecord != null && wrappedRecord is ContentCategoryRecord)
+                        WrappedContentCategory.Root = root;
                 };
             }
         }

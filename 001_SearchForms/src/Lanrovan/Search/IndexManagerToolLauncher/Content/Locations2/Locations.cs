@@ -37,7 +37,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Locations2
 
             blockTabChange = true;
             editor1.blockTabChange = true;
-            model.AutoAssignDocumentLocation(sga.OnlyUnassigned,delegate() {
+            AutoAssign(sga.OnlyUnassigned,delegate() {
                 
                 blockTabChange = false;
                 editor1.blockTabChange = false;
@@ -71,11 +71,11 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Locations2
 
         private void editor1_UserDeletingRow(object sender, DataGridViewRowCancelEventArgs e)
         {
-            if (model.IsLocationUsed(groupList[e.Row.Index].WrappedLocation))
+            if (IsUsed(groupList[e.Row.Index]))
             {
                 if (DialogResult.OK == MessageBox.Show(this, "Documents are currently assigned to this location, would you like to unassign them?", "Cannot delete in use group.", MessageBoxButtons.OKCancel, MessageBoxIcon.Question))
                 {
-                    model.UnassignDocumentsInLocation(groupList[e.Row.Index].WrappedLocation);
+                    UnassignAll(groupList[e.Row.Index]);
                     model.RefreshIndexInstance();
                 }
                 else
@@ -86,12 +86,12 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Locations2
         private void editor1_DeleteAttributeRequested(object sender, EventArgs e)
         {
             bool doDelete = false;
-            if (model.IsLocationUsed(editor1.rightClickedRecord.WrappedLocation))
+            if (IsUsed(editor1.rightClickedRecord))
             {
                 if (DialogResult.OK == MessageBox.Show(this, "Documents are currently assigned to this location, would you like to unassign them?", "Cannot delete in use group.", MessageBoxButtons.OKCancel, MessageBoxIcon.Question))
                 {
                     doDelete = true;
-                    model.UnassignDocumentsInLocation(editor1.rightClickedRecord.WrappedLocation);
+                    UnassignAll(editor1.rightClickedRecord);
                 }
             }
             else
@@ -110,10 +110,8 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Locations2
             foreach (var selectedDocumentPath in selectedDocuments)
             {
                 var d = model.GetDocument(selectedDocumentPath);
-                if (d.LocationCategory.Name == sga.WorkingGroup.WrappedLocation.Name)
+                if (Unassign(d, sga.WorkingGroup))
                 {
-                    d.LocationCategory = DataAccess.LocationCategoryRecord.CreateDefaultLocationCategoryRecord();
-                    model.UpdateDocumentCategories(d);
                     editor1.DocumentList.UpdateView(false, true);
                 }
             }
@@ -126,10 +124,8 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Locations2
             foreach (var selectedDocumentPath in selectedDocuments)
             {
                 var d = model.GetDocument(selectedDocumentPath);
-                if (! d.LocationCategory.Equals(sga.SelectedGroup.WrappedLocation)) // if not the same
+                if (Assign(d, sga.SelectedGroup)) // if not the same
                 {
-                    d.LocationCategory = sga.SelectedGroup.WrappedLocation;
-                    model.UpdateDocumentCategories(d);
                     editor1.DocumentList.UpdateView(false, true);
                 }
             }
@@ -138,30 +134,15 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Locations2
 
         private void editor1_AttributeSelected(object s, string selectedItemName)
         {
-            selectedRecord = model.GetLocationCategoryRecord(selectedItemName);
             editor1.DocumentList.Reset();
-            editor1.DocumentList.ShowDocuments(selectedRecord);
-            if (selectedRecord != null)
-                sga.UnassignIsFor(new AttributeView(selectedRecord));
+            var selectedView = ShowDocuments(selectedItemName);
+            if (selectedView != null)
+                sga.UnassignIsFor(selectedView);
         }
 
         private CustomBindingList<AttributeView> GetItemList()
         {
-            var items = model.GetLocationCategories();
-            var defaultName = DataAccess.LocationCategoryRecord.CreateDefaultLocationCategoryRecord().Name;
-
-            // instead of depending on the sql, they are sorted in the client so there 
-            // can be multiple sort methods (collation, name, date assigned)
-            Array.Sort(items, delegate(DataAccess.LocationCategoryRecord a, DataAccess.LocationCategoryRecord b) {
-                if (a.Name == defaultName && b.Name != defaultName)
-                    return -1;
-                else if (b.Name == defaultName && a.Name != defaultName)
-                    return 1;
-                else
-                    return a.Name.CompareTo(b.Name); 
-            });
-
-            groupList = AttributeView.WrapList(items, this);
+            groupList = WrapList();
             groupList.ListChanged += new ListChangedEventHandler(l_ListChanged);
             groupList.AllowNew = true;
             groupList.AllowEdit = true;
@@ -185,9 +166,9 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Locations2
                 case ListChangedType.ItemDeleted:
                     if (e is ListChangedEventArgsItemDeleted<AttributeView> && !editor1.settingSourcesList)
                     {
-                        if ((e as ListChangedEventArgsItemDeleted<AttributeView>).Item.WrappedLocation.ID >= 0)
+                        if (RecordID((e as ListChangedEventArgsItemDeleted<AttributeView>).Item) >= 0)
                         {
-                            model.RemoveLocation((e as ListChangedEventArgsItemDeleted<AttributeView>).Item.WrappedLocation.Name);
+                            Remove((e as ListChangedEventArgsItemDeleted<AttributeView>).Item);
                         }
                         editor1.DocumentList.UpdateView(false, true);
                     }
@@ -219,17 +200,17 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Locations2
                 errorFlag = true;
             }else
             {
-                if (curItem.WrappedLocation.ID < 0)
+                if (RecordID(curItem) < 0)
                 {
                     if (curItem.Name != null && curItem.Name.Trim().Length > 0)
                     {
-                        model.AddLocation(curItem.WrappedLocation);
-                        editor1_AttributeSelected(this, curItem.WrappedLocation.Name);
+                        Add(curItem);
+                        editor1_AttributeSelected(this, curItem.Name);
                     }
                 }
-                else if (curItem.WrappedLocation.ID >= 0)
+                else if (RecordID(curItem) >= 0)
                 {
-                    model.UpdateLocationCategory(curItem.WrappedLocation);
+                    Update(curItem);
                     editor1.DocumentList.UpdateView(false, false);
                 }
                 errorFlag = false;
