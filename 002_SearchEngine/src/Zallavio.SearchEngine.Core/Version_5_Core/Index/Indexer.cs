@@ -468,7 +468,7 @@ namespace Zallavio.SearchEngine.Index
                         content = ContentCategoryRecord.CreateContentCategoryRecord(contentName);
                         dataAccess.AddContent(content);
                     }
-                    if (!defaultContent.Equals(content))
+                    if (!defaultContent.Equals(content) && !document.ContentCategories.Contains(content))
                         document.ContentCategories.Add(content);
                 }
             }
