@@ -9,8 +9,8 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
 {
     /// <summary>
     /// The body of the Locations, Contents and Security Groups screens: a side bar, an editable grid of the
-    /// groups (add a row to add one, edit a cell to rename it or set its root, delete a row or use the context
-    /// menu to delete one), panel1 for the screen's assign tool bar, and the documents of the selected group.
+    /// groups (Add adds a row to name, F2 edits a cell to rename a group or set its root, the Delete key on a
+    /// selected row or the context menu deletes one), panel1 for the screen's assign tool bar, and the documents of the selected group.
     /// The screen supplies the list and the columns and does the work through the events.
     /// </summary>
     [ToolboxItem(false)]
@@ -38,6 +38,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
         private CustomBindingList<AttributeView> list;
         private string selectedName;
         private Label headerLabel;
+        private Button addButton;
         private PictureBox sidePicture;
         private Label sideBarLabel;
         private DataGridView grid;
@@ -168,25 +169,47 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
             SelectCurrent();
         }
 
+        private void addButton_Click(object sender, EventArgs e)
+        {
+            if (list == null || blockTabChange || !grid.EndEdit())
+                return;
+            AttributeView view = list.AddNew();
+            list.EndNew(list.IndexOf(view));
+            grid.Focus();
+            grid.CurrentCell = grid.Rows[list.IndexOf(view)].Cells["Name"];
+            grid.BeginEdit(true);
+        }
+
         private void grid_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
-            // a refused change was put back by the item: show its value again
+            // a refused change was put back by the item: show its value again; a new row left empty goes
             if (list != null && e.RowIndex < list.Count)
-                list.ResetItem(e.RowIndex);
+            {
+                AttributeView view = list[e.RowIndex];
+                if (view.isNew && string.IsNullOrEmpty(view.Name) && string.IsNullOrEmpty(view.Root))
+                    BeginInvoke(new MethodInvoker(delegate { list.Remove(view); }));
+                else
+                    list.ResetItem(e.RowIndex);
+            }
             selectedName = null;
             SelectCurrent();
         }
 
-        private void grid_UserDeletingRow(object sender, DataGridViewRowCancelEventArgs e)
+        // the grid's own row deleting is off (Mono's skips UserDeletingRow): the Delete key asks the screen, then removes
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            if (UserDeletingRow != null)
-                UserDeletingRow(this, e);
-        }
-
-        private void grid_UserDeletedRow(object sender, DataGridViewRowEventArgs e)
-        {
-            selectedName = null;
-            SelectCurrent();
+            if (keyData == Keys.Delete && grid.ContainsFocus && !grid.IsCurrentCellInEditMode && grid.CurrentRow != null && list != null && !blockTabChange)
+            {
+                DataGridViewRowCancelEventArgs args = new DataGridViewRowCancelEventArgs(grid.CurrentRow);
+                if (UserDeletingRow != null)
+                    UserDeletingRow(this, args);
+                if (!args.Cancel)
+                    list.RemoveAt(args.Row.Index);
+                selectedName = null;
+                SelectCurrent();
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
         }
 
         private void grid_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
@@ -220,6 +243,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
             sidePicture = new PictureBox();
             sideBarLabel = new Label();
             headerLabel = new Label();
+            addButton = new Button();
             grid = new DataGridView();
             gridMenu = new ContextMenuStrip();
             panel1 = new Panel();
@@ -243,6 +267,12 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
             headerLabel.Font = new Font("Segoe UI", 12F, FontStyle.Bold);
             headerLabel.TextAlign = ContentAlignment.MiddleLeft;
 
+            addButton.Text = "&Add";
+            addButton.Size = new Size(80, 24);
+            addButton.Dock = DockStyle.Right;
+            addButton.Click += new EventHandler(addButton_Click);
+            headerLabel.Controls.Add(addButton);
+
             ToolStripMenuItem deleteMenuItem = new ToolStripMenuItem("&Delete");
             deleteMenuItem.Click += new EventHandler(deleteMenuItem_Click);
             gridMenu.Items.Add(deleteMenuItem);
@@ -251,8 +281,8 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
             grid.Dock = DockStyle.Top;
             grid.Height = 200;
             grid.AutoGenerateColumns = false;
-            grid.AllowUserToAddRows = true;
-            grid.AllowUserToDeleteRows = true;
+            grid.AllowUserToAddRows = false;
+            grid.AllowUserToDeleteRows = false;
             grid.AllowUserToResizeRows = false;
             grid.MultiSelect = false;
             grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
@@ -262,8 +292,6 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
             grid.ContextMenuStrip = gridMenu;
             grid.CurrentCellChanged += new EventHandler(grid_CurrentCellChanged);
             grid.CellEndEdit += new DataGridViewCellEventHandler(grid_CellEndEdit);
-            grid.UserDeletingRow += new DataGridViewRowCancelEventHandler(grid_UserDeletingRow);
-            grid.UserDeletedRow += new DataGridViewRowEventHandler(grid_UserDeletedRow);
             grid.CellMouseDown += new DataGridViewCellMouseEventHandler(grid_CellMouseDown);
             grid.DataError += new DataGridViewDataErrorEventHandler(grid_DataError);
 

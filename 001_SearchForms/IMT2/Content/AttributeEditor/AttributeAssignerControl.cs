@@ -124,7 +124,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.AttributeEditor
             assignButton = new ToolStripButton("Assign");
             unassignButton = new ToolStripButton("Unassign");
             autoAssignButton = new ToolStripButton("Auto Assign");
-            onlyUnassignedButton = new ToolStripButton("Only unassigned documents");
+            onlyUnassignedButton = new ToolStripButton("Only unassigned");
 
             comboBox1.DropDownStyle = ComboBoxStyle.DropDownList;
             comboBox1.Width = 160;
@@ -138,6 +138,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.AttributeEditor
             onlyUnassignedButton.ToolTipText = "Auto assign only documents without a group";
 
             toolStrip.GripStyle = ToolStripGripStyle.Hidden;
+            toolStrip.CanOverflow = false;
             toolStrip.Dock = DockStyle.Fill;
             toolStrip.Items.AddRange(new ToolStripItem[] {
                 new ToolStripLabel("Selected documents:"), comboBox1, assignButton, new ToolStripSeparator(),
