@@ -22,6 +22,8 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Help
                 ,
                 UseShellExecute = true
             };
+            if (System.Environment.OSVersion.Platform == System.PlatformID.Unix) // Mono's shell execute does not hand addresses to xdg-open
+                firefox.StartInfo = new ProcessStartInfo("xdg-open", "\"" + Properties.Resources.OnlineHelpURL + "\"");
             firefox.Start();
         }
     }

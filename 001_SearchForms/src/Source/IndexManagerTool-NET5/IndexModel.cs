@@ -949,9 +949,12 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
 			bool sendEmail,
             string[] existingSlices)
         {
+            StringBuilder log = new StringBuilder();
             IUploader uploader = 
-                new FileSysUploader(idx.Configuration.IndexDirectory, targetFileName, updater);
+                new FileSysUploader(idx.Configuration.IndexDirectory, targetFileName, delegate(string line) { log.AppendLine(line); updater(line); });
             uploader.Upload(existingSlices);                 
+            if (sendEmail)
+                SendPublishLog(log.ToString());
         }
 
 		internal void Publish(
@@ -964,9 +967,23 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
             bool sendEmail,
             string[] existingSlices)
         {
+            StringBuilder log = new StringBuilder();
             IUploader uploader =
-                new FTPUploader(server + ":" + port.ToString() + "/" + remoteFolder, idx.Configuration.IndexDirectory, user, pass, updater);
+                new FTPUploader("ftp://" + server + ":" + port.ToString() + "/" + remoteFolder, idx.Configuration.IndexDirectory, user, pass, delegate(string line) { log.AppendLine(line); updater(line); });
             uploader.Upload(existingSlices);                     
+            if (sendEmail)
+                SendPublishLog(log.ToString());
+        }
+
+        /// <summary>
+        /// E-mails the publish log with the index's SMTP settings (those of the Windows Service screen).
+        /// </summary>
+        private void SendPublishLog(string log)
+        {
+            System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient(conf.SmtpMailServer, conf.SmtpServerPort);
+            if (!String.IsNullOrEmpty(conf.SmtpUsername))
+                client.Credentials = new NetworkCredential(conf.SmtpUsername, SSTCryptographer.Decrypt(conf.SmtpPassword));
+            client.Send(conf.SmtpEmailFrom, conf.SmtpEmailTo, "Index published: " + conf.IndexDirectory, log);
         }
 
         public void SavePublishCfgInfo(string targetFileName, bool sendEmail, 
@@ -1078,7 +1095,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
                             values = sr.ReadToEnd();
                             values = values.Replace("Zallavio2", keyasmName);
 
-                            string vsVer = keyasmName.Substring("zallavio".Length);
+                            string vsVer = keyasmName.Length > "zallavio".Length ? keyasmName.Substring("zallavio".Length) : "4-8"; // an engine name without a version: the framework this tool is built for
                             if (vsVer.IndexOf('-') > -1)
                                 vsVer = vsVer.Replace('-', '.');
                             else
@@ -1134,7 +1151,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
             foreach (string file in files)
                 if (file.LastIndexOf('.') > -1 && file.Substring(file.LastIndexOf('.') + 1) == "txt" &&
                     !file.Contains("stoplist.txt"))
-                    names.Add(file.Substring(file.LastIndexOf("\\")+1));
+                    names.Add(Path.GetFileName(file));
             return names;
         }
 

@@ -87,7 +87,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Publish
 
                 foreach (string file in files)
                 {
-                    request = (FtpWebRequest)FtpWebRequest.Create(uploadFtpUrl + "/" + file);
+                    request = (FtpWebRequest)FtpWebRequest.Create(uploadFtpUrl + file);
                     request.Credentials = new NetworkCredential(uploadFtpUsername, uploadFtpPassword);
 
                     request.Method = WebRequestMethods.Ftp.DeleteFile;

@@ -18,7 +18,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Publish
         }
         public string[] GetRemoteIndexDirectoryList()
         {
-            return Directory.GetFiles(targetDir);
+            return Array.ConvertAll(Directory.GetFiles(targetDir), Path.GetFileName);
         }
 
         public bool Delete(string[] files)
@@ -26,7 +26,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Publish
             try
             {
                 foreach (string s in files)
-                    File.Delete(s);
+                    File.Delete(Path.Combine(targetDir, s));
                 return true;
             }
             catch (Exception)
