@@ -43,7 +43,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.DeleteIndex
             this.label1.Font = new Font("Segoe UI", 10F);
             this.label1.Location = new Point(3, 11);
             this.label1.Size = new Size(515, 60);
-            this.label1.Text = "Deletes every indexed document and source of this index. The index directory stays, so sources can be imported again.";
+            this.label1.Text = "Deletes every indexed document of this index. Its sources stay listed, so they can be re-imported.";
             this.cb_deleteConfiguration.AutoSize = true;
             this.cb_deleteConfiguration.Location = new Point(7, 80);
             this.cb_deleteConfiguration.Text = "Also delete the configuration (settings, locations, contents and security groups)";

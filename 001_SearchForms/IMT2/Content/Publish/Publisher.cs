@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Threading;
@@ -23,7 +22,6 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Publish
         private TextBox tb_password;
         private CheckBox cb_sendEmail;
         private TextBox tb_testURL;
-        private LinkLabel ll_test;
         private Button bt_publish;
         private TextBox tb_log;
 
@@ -110,12 +108,6 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Publish
             }));
         }
 
-        private void ll_test_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
-        {
-            if (tb_testURL.Text.Trim().Length > 0)
-                Process.Start(new ProcessStartInfo { FileName = tb_testURL.Text.Trim(), UseShellExecute = true });
-        }
-
         private static void AddLabel(Control parent, string text, int x, int y)
         {
             Label label = new Label();
@@ -137,7 +129,6 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Publish
             this.tb_password = new TextBox();
             this.cb_sendEmail = new CheckBox();
             this.tb_testURL = new TextBox();
-            this.ll_test = new LinkLabel();
             this.bt_publish = new Button();
             this.tb_log = new TextBox();
             this.SuspendLayout();
@@ -172,13 +163,9 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Publish
             this.cb_sendEmail.AutoSize = true;
             this.cb_sendEmail.Location = new Point(7, 144);
             this.cb_sendEmail.Text = "Send the publish log by e-mail (the Windows Service's e-mail settings)";
-            AddLabel(this, "Test address", 7, 170);
+            AddLabel(this, "Search page to test", 7, 170);
             this.tb_testURL.Location = new Point(150, 170);
-            this.tb_testURL.Size = new Size(300, 20);
-            this.ll_test.AutoSize = true;
-            this.ll_test.Location = new Point(460, 173);
-            this.ll_test.Text = "Test";
-            this.ll_test.LinkClicked += new LinkLabelLinkClickedEventHandler(this.ll_test_LinkClicked);
+            this.tb_testURL.Size = new Size(370, 20);
             this.bt_publish.Location = new Point(7, 200);
             this.bt_publish.Size = new Size(110, 26);
             this.bt_publish.Text = "&Publish Now";
@@ -199,7 +186,6 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Publish
             this.Controls.Add(this.tb_password);
             this.Controls.Add(this.cb_sendEmail);
             this.Controls.Add(this.tb_testURL);
-            this.Controls.Add(this.ll_test);
             this.Controls.Add(this.bt_publish);
             this.Controls.Add(this.tb_log);
             this.Name = "Publisher";
