@@ -100,7 +100,10 @@ public class SearchTests : IClassFixture<SearchIndexFixture>
     {
         Assert.Equal(new[] { "bear.txt", "fox.txt" }, Found("fox"));
         Assert.Equal(new[] { "fox.txt" }, Found("\"brown fox\""));
+        Assert.Empty(Found("\"quick fox\""));
+        Assert.Equal(new[] { "fox.txt" }, Found("\"jumps over the lazy\""));
         Assert.Equal(new[] { "bread.txt" }, Found("lunch*"));
+        Assert.Equal(new[] { "bear.txt", "bread.txt", "fox.txt" }, Found("qu*"));
     }
 
     [Fact]

@@ -9,13 +9,10 @@ namespace Zallavio.SearchEngine.Search
     /// </summary>
     public class ResultItem
     {
-        internal DocumentRecord Record;
-
         public ResultItem() { }
 
         internal ResultItem(DocumentRecord record, int weight, string uriString)
         {
-            Record = record;
             Weight = weight;
             UriString = uriString;
             Title = record.Title;

@@ -14,13 +14,13 @@ namespace Zallavio.SearchEngine.Search
             SortBy = sortBy;
         }
 
-        public string LocationName { get; set; }
+        public string LocationName { get; }
 
-        public string[] ContentNames { get; set; }
+        public string[] ContentNames { get; }
 
-        public string[] SecurityGroupNames { get; set; }
+        public string[] SecurityGroupNames { get; }
 
-        public FilterCollection Filters { get; set; }
+        public FilterCollection Filters { get; }
 
         public SortBy SortBy { get; set; }
     }
