@@ -160,6 +160,18 @@ public class SearchTests : IClassFixture<SearchIndexFixture>
         Assert.Equal(new ArrayList { 2, 0 }, agent.GetNumberOfResults(new ArrayList { "brown", "(brown" }));
     }
 
+    [Fact]
+    public void ADirectoryWithoutAnIndexGivesNoResultsAndStaysAsItIs()
+    {
+        Configuration configuration = index.NewConfiguration();
+        configuration.IndexDirectory = Path.Combine(index.Root, "none");
+        SearchAgent none = new SearchAgent("", configuration);
+        Assert.Equal(0, none.Search("fox", null, 1, 10).NumberOfResults);
+        Assert.Null(none.GetDocumentText(index.Uri("animals/fox.txt")));
+        Assert.Empty(none.GetSearchQuerySuggestions("f", 5));
+        Assert.False(Directory.Exists(configuration.IndexDirectory));
+    }
+
     [Theory]
     [InlineData("(fox")]
     [InlineData("fox)")]

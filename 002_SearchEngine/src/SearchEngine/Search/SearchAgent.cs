@@ -50,8 +50,8 @@ namespace Zallavio.SearchEngine.Search
         {
             QueryGroup = CreateWholeExpressionGroup(query);
             SearchResult result = new SearchResult();
-            XmlDataAccess dataAccess = new XmlDataAccess(configuration);
-            using (IndexReader reader = OpenReader(dataAccess))
+            XmlDataAccess dataAccess;
+            using (IndexReader reader = OpenReader(out dataAccess))
             {
                 if (reader == null)
                     return result;
@@ -111,7 +111,7 @@ namespace Zallavio.SearchEngine.Search
         /// </summary>
         public string GetDocumentText(string uri)
         {
-            using (IndexReader reader = OpenReader(new XmlDataAccess(configuration)))
+            using (IndexReader reader = OpenReader(out XmlDataAccess dataAccess))
             {
                 DocumentRecord record = reader == null ? null : reader.GetDocument(uri);
                 if (record == null)
@@ -142,7 +142,7 @@ namespace Zallavio.SearchEngine.Search
             ArrayList words = new ArrayList();
             ArrayList frequencies = new ArrayList();
             prefix = Normalize(prefix ?? "");
-            using (IndexReader reader = OpenReader(new XmlDataAccess(configuration)))
+            using (IndexReader reader = OpenReader(out XmlDataAccess dataAccess))
             {
                 if (reader == null)
                     return words;
@@ -184,7 +184,7 @@ namespace Zallavio.SearchEngine.Search
         /// </summary>
         public bool LookUpWordInLexicon(string word, bool exactMatch)
         {
-            using (IndexReader reader = OpenReader(new XmlDataAccess(configuration)))
+            using (IndexReader reader = OpenReader(out XmlDataAccess dataAccess))
             {
                 if (reader == null)
                     return false;
@@ -221,7 +221,7 @@ namespace Zallavio.SearchEngine.Search
         /// </summary>
         internal static IndexReader OpenReader(Configuration configuration, XmlLocationTable locationTable, XmlContentTable contentTable, XmlSecurityGroupTable securityGroupTable)
         {
-            if (configuration.IndexDirectory == null || !System.IO.File.Exists(System.IO.Path.Combine(configuration.IndexDirectory, SliceCollection.FileName)))
+            if (!IsIndexed(configuration))
                 return null;
             SliceCollection slices = new SliceCollection(FSDirectory.GetDirectory(configuration.IndexDirectory, Configuration.indexingIOBufferSize), configuration);
             if (slices.Count == 0)
@@ -229,9 +229,18 @@ namespace Zallavio.SearchEngine.Search
             return new MultipleSliceReader(slices, locationTable, contentTable, securityGroupTable);
         }
 
-        private IndexReader OpenReader(XmlDataAccess dataAccess)
+        private IndexReader OpenReader(out XmlDataAccess dataAccess)
         {
+            dataAccess = null;
+            if (!IsIndexed(configuration))
+                return null; // and leaves a directory that holds no index as it is
+            dataAccess = new XmlDataAccess(configuration);
             return OpenReader(configuration, dataAccess.XmlLocationTable, dataAccess.XmlContentTable, dataAccess.XmlSecurityGroupTable);
+        }
+
+        private static bool IsIndexed(Configuration configuration)
+        {
+            return configuration.IndexDirectory != null && System.IO.File.Exists(System.IO.Path.Combine(configuration.IndexDirectory, SliceCollection.FileName));
         }
 
         private static bool IsWordToken(string token)
