@@ -209,6 +209,13 @@ public class DocumentIndexTests : IDisposable
         Assert.Equal("ID", first.UniqueColumn, ignoreCase: true);
         Assert.Equal("1", first.PkValue);
 
+        IndexableSourceRecord withoutUniqueColumn = IndexableSourceRecordFactory.CreateRecord(SourceType.CustomDataSetProvider,
+            typeof(TestDataSetProvider).Assembly.Location, typeof(TestDataSetProvider).FullName, "", "", "");
+        Assert.Equal(105, index.Import(withoutUniqueColumn).Count);
+        IndexableSourceUri byNumber = new IndexableSourceUri(new Uri(Uris(index.GetDocumentsFromIndexableSource(withoutUniqueColumn))[0]));
+        Assert.Equal("", byNumber.UniqueColumn);
+        Assert.Equal("0", byNumber.PkValue);
+
         DataSet sample = new DataSet();
         int finalized = 0;
         index.ImportSampleDataTableColumnsFinalized += delegate { finalized++; };

@@ -33,6 +33,7 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
             ArrayList imported = new ArrayList();
             DataSetAdapterIterator pages = new DataSetAdapterIterator(record, configuration, pageSize, dataSetAdapter);
             DataSet dataSet;
+            int rowNumber = 0;
             while (!index.Cancelled && (dataSet = pages.GetNextDataSet()) != null)
             {
                 DataTable table = dataSet.Tables[0];
@@ -42,7 +43,9 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
                 {
                     if (index.Cancelled)
                         break;
-                    string uri = new IndexableSourceUri(record.ID, record.UniqueColumn, row[record.UniqueColumn].ToString().Trim()).Uri.AbsoluteUri;
+                    // without a unique column a row is named by its number in the source
+                    string pkValue = record.UniqueColumn.Length > 0 ? row[record.UniqueColumn].ToString().Trim() : (rowNumber++).ToString();
+                    string uri = new IndexableSourceUri(record.ID, record.UniqueColumn, pkValue).Uri.AbsoluteUri;
                     global::Documents.DataRowDocument document = new global::Documents.DataRowDocument(row, index.GetImportRecord(uri, record.ID), configuration, fields);
                     if (index.ImportDocument(document))
                         imported.Add(document);

@@ -12,7 +12,7 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
         public IndexableSourceUri(Uri uri)
         {
             SourceID = GetSourceID(uri);
-            string[] parts = uri.AbsolutePath.TrimStart('/').Split(new char[] { '/' }, 2);
+            string[] parts = uri.AbsolutePath.Substring(1).Split(new char[] { '/' }, 2);
             UniqueColumn = Uri.UnescapeDataString(parts[0]);
             PkValue = parts.Length > 1 ? Uri.UnescapeDataString(parts[1]) : "";
         }
