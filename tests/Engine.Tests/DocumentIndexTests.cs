@@ -230,9 +230,12 @@ public class DocumentIndexTests : IDisposable
         using (TestWebSite site = new TestWebSite())
         {
             DocumentIndex index = Open();
+            List<string> unreadable = new List<string>();
+            index.ReaderExceptionOccurred += (sender, e) => unreadable.Add(e.Uri.AbsoluteUri);
             IndexableSourceRecord record = IndexableSourceRecordFactory.CreateRecord(SourceType.Website, site.Url("index.html"), "", "", "", "");
             index.Import(record);
             Assert.Equal(new[] { site.Url("a.html"), site.Url("b.html"), site.Url("index.html") }, Uris(index.GetIndexedDocuments()));
+            Assert.Equal(new[] { site.Url("gone.html") }, unreadable);
             Assert.DoesNotContain("/private/secret.html", site.Requested);
 
             index.Configuration.RespectsRobotsTXT = false;
@@ -267,7 +270,7 @@ public class DocumentIndexTests : IDisposable
             probe.Stop();
             pages["/index.html"] = "<html><head><title>Home</title></head><body>home <a href=\"a.html\">a</a> <a href=\"/private/secret.html\">s</a> <a href=\"http://localhost:" + port + "/other.html\">o</a></body></html>";
             pages["/a.html"] = "<html><head><title>A</title></head><body>page a <a href=\"b.html#top\">b</a> <a href=\"index.html\">home</a></body></html>";
-            pages["/b.html"] = "<html><head><title>B</title></head><body>page b</body></html>";
+            pages["/b.html"] = "<html><head><title>B</title></head><body>page b <a href=\"gone.html\">gone</a></body></html>";
             pages["/private/secret.html"] = "<html><head><title>Secret</title></head><body>secret</body></html>";
             pages["/other.html"] = "<html><body>other</body></html>";
             pages["/robots.txt"] = "User-agent: *\nDisallow: /private/\n";

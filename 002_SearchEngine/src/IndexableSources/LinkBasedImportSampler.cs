@@ -43,9 +43,9 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
                     document.ReadText();
                     invokeMethod(new Action(delegate { table.Rows.Add(document.Uri.AbsoluteUri, document.Title, document.Description); }));
                 }
-                catch (ReaderException)
+                catch (ReaderException e)
                 {
-                    // a document that cannot be read is left out of the sample
+                    index.OnReaderExceptionOccurred(e, document.Uri);
                 }
                 finally
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Net;
 using System.Threading;
 using IndexLocking;
 using Zallavio.SearchEngine.DA3.FS;
@@ -208,6 +209,13 @@ namespace Zallavio.SearchEngine.Index
                 ((DataSetBasedSource)source).GetImportSample(this, dataSet, rows, invokeMethod);
             else
                 new LinkBasedImportSampler(this, (LinkBasedSource)source, dataSet, rows, invokeMethod).GetImportSample();
+        }
+
+        /// <summary>Reports a document of an import sample that could not be read (as the Indexer does while importing).</summary>
+        internal void OnReaderExceptionOccurred(ReaderException e, Uri uri)
+        {
+            if (ReaderExceptionOccurred != null && e.InnerException is WebException)
+                ReaderExceptionOccurred(this, new ReaderExceptionOccurredEventArgs((WebException)e.InnerException, uri));
         }
 
         internal void OnImportSampleDataTableColumnsFinalized()
