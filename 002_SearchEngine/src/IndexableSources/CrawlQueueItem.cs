@@ -28,7 +28,7 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
             }
         }
         public bool Prescreened = false;
-        private ArrayList _Links = null;
+        private ArrayList _Links = new ArrayList();
         public string ParentUri = null;
         private string commonPath = null;
         public CrawlQueueItem(string u, bool prescreened, string parentUri)
