@@ -11,6 +11,8 @@ namespace Zallavio.SearchEngine.Index
     internal class LexiconEntryWriter
     {
         internal const int SkipInterval = 16;
+        /// <summary>Length of the header: the entry count (long) and two ints.</summary>
+        internal const int HeaderLength = 16;
 
         private IndexOutput lex;
         private IndexOutput lin;

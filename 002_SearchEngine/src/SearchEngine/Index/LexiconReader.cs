@@ -82,7 +82,7 @@ namespace Zallavio.SearchEngine.Index
             lock (this)
             {
                 IndexFileCursor words = cursor.CloneCursor();
-                words.RestoreState(16, -1, new Word(""), new LexiconEntry());
+                words.RestoreState(LexiconEntryWriter.HeaderLength, -1, new Word(""), new LexiconEntry());
                 return words;
             }
         }
