@@ -216,7 +216,8 @@ namespace Zallavio.SearchEngine.Index
                             for (int p = 0; p < entries.Count; p++)
                                 if (docMaps[r][p] >= 0)
                                     foreach (int tis in reader.FilterDocumentIds(p, entries))
-                                        all.Add(tis);
+                                        if (tis >= LexiconEntryWriter.HeaderLength) // words never added to the lexicon (empty ones) have 0
+                                            all.Add(tis);
                             words = reader.ResolveEntries(0, all);
                         }
 
@@ -238,8 +239,10 @@ namespace Zallavio.SearchEngine.Index
                                     oci.WriteVLong(forward.Count);
                                     foreach (int tis in forward)
                                     {
-                                        int newPosition;
-                                        wordPositions.TryGetValue((string)words[tis], out newPosition);
+                                        int newPosition = 0;
+                                        string word = words[tis] as string;
+                                        if (word != null)
+                                            wordPositions.TryGetValue(word, out newPosition);
                                         ocl.WriteInt(newPosition);
                                     }
                                     oclCount += forward.Count;
