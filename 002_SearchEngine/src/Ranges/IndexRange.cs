@@ -1,5 +1,4 @@
 using BinaryReading;
-using Diagnostics2;
 
 namespace Ranges
 {
