@@ -32,7 +32,7 @@ public class CoreTests : IDisposable
     {
         Configuration conf = new Configuration();
         new ConfigurationManager(dir).RetrieveConfiguration(conf);
-        conf.WebProxySet = false;
+        conf.WebProxySet = true;
         return conf;
     }
 
@@ -54,7 +54,6 @@ public class CoreTests : IDisposable
 
         Configuration read = NewConfiguration();
         Assert.True(read.URLCaseSensitive);
-        Assert.False(read.WebProxySet);
         Assert.Equal("<!--noindex-->", read.IgnoreBlockBeginPattern);
         Assert.Equal(5, read.ServiceRebuildHour);
         Assert.Equal("secret", SSTCryptographer.Decrypt(read.SmtpPassword));

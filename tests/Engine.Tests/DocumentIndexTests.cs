@@ -65,7 +65,7 @@ public class DocumentIndexTests : IDisposable
     {
         Configuration configuration = new Configuration();
         configuration.IndexDirectory = indexDir;
-        configuration.WebProxySet = false;
+        configuration.WebProxySet = true;
         return configuration;
     }
 

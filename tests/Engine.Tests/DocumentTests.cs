@@ -18,7 +18,7 @@ using Zallavio.SearchEngine.Documents;
 public class DocumentTests : IDisposable
 {
     private readonly string dir = Path.Combine(Path.GetTempPath(), "doctests-" + Guid.NewGuid().ToString("N"));
-    private readonly Configuration config = new Configuration { WebProxySet = false };
+    private readonly Configuration config = new Configuration { WebProxySet = true };
 
     public DocumentTests()
     {

@@ -67,7 +67,7 @@ public class SearchIndexFixture : IDisposable
     {
         Configuration configuration = new Configuration();
         configuration.IndexDirectory = Path.Combine(Root, "index");
-        configuration.WebProxySet = false;
+        configuration.WebProxySet = true;
         return configuration;
     }
 

@@ -18,7 +18,7 @@ public class StorageTests : IDisposable
     {
         Directory.CreateDirectory(dir);
         config.IndexDirectory = dir;
-        config.WebProxySet = false;
+        config.WebProxySet = true;
         data = new XmlDataAccess(config);
     }
 
