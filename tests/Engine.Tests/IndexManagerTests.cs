@@ -66,6 +66,7 @@ public class IndexManagerTests : IDisposable
         using (new Answer("OK"))
         using (MainForm form = new MainForm())
         {
+            form.Show();
             form.presetIndexDir = dir;
             LockedIDUserControl locked = Field<LockedIDUserControl>(form, "lockedUserControl");
             Assert.True(locked.Visible);
