@@ -5,6 +5,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using Zallavio.SearchEngine.DataAccess;
+using Zallavio.SearchEngine.DataAccess.IndexableSourceRecords;
 using Zallavio.SearchEngine.Web.Design.IMT2;
 using Zallavio.SearchEngine.Web.Design.IMT2.Content;
 using Zallavio.SearchEngine.Web.Design.IMT2.Menu;
@@ -80,6 +82,60 @@ public class IndexManagerTests : IDisposable
     }
 
     [Fact]
+    public void V2010IndexIsOpenedOnlyAfterTheOfferedConversion()
+    {
+        string dir = Path.Combine(root, "v2010");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "configuration.xml"), "<Configuration><Logging>true</Logging></Configuration>");
+        Answer refuse = new Answer("OK", "No");
+        using (MainForm form = new MainForm())
+        {
+            form.presetIndexDir = dir;
+            refuse.Dispose();
+            Assert.Equal(new[] { "NagForm", "Convert index to current version?", "Cannot open" }, refuse.Seen);
+            Assert.Null(Field<IndexModel>(form, "model"));
+
+            using (new Answer("Yes"))
+                form.presetIndexDir = dir;
+            Assert.True(IndexConvertor.IsIndexFormatCurrent(dir));
+            Assert.True(Field<IndexModel>(form, "model").Configuration.Logging);
+        }
+    }
+
+    [Fact]
+    public void ImportErrorIsShownInAMessageBox()
+    {
+        string dir = Path.Combine(root, "errors"), file = Path.Combine(root, "gone.txt");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(file, "soon gone");
+        using (Answer answer = new Answer("OK"))
+        using (MainForm form = new MainForm())
+        {
+            form.Show();
+            form.presetIndexDir = dir;
+            IndexModel model = Field<IndexModel>(form, "model");
+            model.Configuration.ReaderExceptionsThreshold = 1;
+            bool added = false, finished = false;
+            model.AddDocument(new Uri(file).AbsoluteUri, delegate { added = true; });
+            Pump(() => added);
+            File.Delete(file);
+            model.ImportFinished += delegate { finished = true; };
+            model.Import(new UnassignedDocuments(), delegate { }, delegate { });
+            Pump(() => finished && answer.Seen.Count > 1);
+            Assert.Contains("could not be read", answer.Seen[1]);
+        }
+    }
+
+    static void Pump(Func<bool> done)
+    {
+        for (int i = 0; i < 200 && !done(); i++)
+        {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(50);
+        }
+    }
+
+    [Fact]
     public void LeavingAScreenWithUnsavedChangesAsksToSaveAndCancelVetoesIt()
     {
         using (VerticalMenuBar bar = new VerticalMenuBar())
@@ -111,7 +167,8 @@ public class IndexManagerTests : IDisposable
         return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
     }
 
-    // Clicks the first of the given buttons on each modal dialog that opens, and notes the dialog (its caption, or its class).
+    // Clicks the first of the given buttons on each modal dialog that opens, and notes the dialog: its caption,
+    // or the text of a message box without one (Mono's MessageBoxForm), or NagForm.
     sealed class Answer : IDisposable
     {
         readonly Timer timer = new Timer { Interval = 50 };
@@ -126,7 +183,7 @@ public class IndexManagerTests : IDisposable
                     Button b = Buttons(f).FirstOrDefault(x => buttons.Contains(x.Text.Replace("&", "")));
                     if (b == null)
                         continue;
-                    Seen.Add(f is NagForm ? "NagForm" : f.Text);
+                    Seen.Add(f is NagForm ? "NagForm" : f.Text.Length > 0 ? f.Text : Field<string>(f, "msgbox_text"));
                     b.PerformClick();
                 }
             };
