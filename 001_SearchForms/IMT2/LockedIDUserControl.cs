@@ -67,6 +67,9 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
             // 
             // LockedIDUserControl
             // 
+            this.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right)));
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(233)))), ((int)(((byte)(246)))));
             this.Controls.Add(this.lb_locked);
             this.Controls.Add(this.bt_unlock);

@@ -84,16 +84,21 @@ public class IndexManagerTests : IDisposable
     [Fact]
     public void V2010IndexIsOpenedOnlyAfterTheOfferedConversion()
     {
-        string dir = Path.Combine(root, "v2010");
+        string dir = Path.Combine(root, "v2010"), previous = Path.Combine(root, "previous");
         Directory.CreateDirectory(dir);
+        Directory.CreateDirectory(previous);
         File.WriteAllText(Path.Combine(dir, "configuration.xml"), "<Configuration><Logging>true</Logging></Configuration>");
         Answer refuse = new Answer("OK", "No");
         using (MainForm form = new MainForm())
         {
+            form.presetIndexDir = previous;
             form.presetIndexDir = dir;
             refuse.Dispose();
             Assert.Equal(new[] { "NagForm", "Convert index to current version?", "Cannot open" }, refuse.Seen);
-            Assert.Null(Field<IndexModel>(form, "model"));
+            IndexModel reopened = Field<IndexModel>(form, "model");
+            Assert.Equal(previous, reopened.Configuration.IndexDirectory);
+            TabLeftItem item = Field<List<TabLeftItem>>(Field<VerticalMenuBar>(form, "verticalMenuBar"), "menuItems")[0];
+            Assert.Same(reopened, Field<IndexModel>(item.ContentControl, "model"));
 
             using (new Answer("Yes"))
                 form.presetIndexDir = dir;

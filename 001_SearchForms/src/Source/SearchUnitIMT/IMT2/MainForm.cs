@@ -168,7 +168,11 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
                         //doesnt support the old format
                         MessageBox.Show(this, "Sorry, cannot open the index directory due to its version.", "Cannot open", MessageBoxButtons.OK);
                         if (previousIndex != null)
+                        {
                             model = new IndexModel(previousIndex);
+                            model.ErrorOccurred += new IndexModel.ErrorOccurredEventHandler(model_ErrorOccurred);
+                            this.verticalMenuBar.SwitchModel(model);
+                        }
                         return;
                     }
                 }
