@@ -8,7 +8,7 @@ namespace Zallavio.SearchEngine.Web
         public static void Main(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
-            builder.Services.AddControllers();
+            builder.Services.AddControllers().AddNewtonsoftJson();
             var app = builder.Build();
             app.MapControllers();
             app.Run();

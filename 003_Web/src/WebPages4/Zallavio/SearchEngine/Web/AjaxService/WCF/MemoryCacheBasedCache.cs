@@ -34,7 +34,7 @@ namespace Zallavio.SearchEngine.Web.AjaxService.WCF
             policy = new CacheItemPolicy
             {
                 AbsoluteExpiration = absoluteExpiry - TimeSpan.FromDays(2),
-                RemovedCallback = new CacheEntryRemovedCallback((e) => { if (callBack != null) callBack(e.CacheItem.Key, e.CacheItem.Value, CacheItemRemovedReason.Removed); }),
+                RemovedCallback = new CacheEntryRemovedCallback((e) => { if (callBack != null) callBack(e.CacheItem.Key, e.CacheItem.Value, e.RemovedReason == CacheEntryRemovedReason.Removed ? CacheItemRemovedReason.Removed : CacheItemRemovedReason.DependencyChanged); }),
                 SlidingExpiration = expiration,
             };
             if (dependency != null)
