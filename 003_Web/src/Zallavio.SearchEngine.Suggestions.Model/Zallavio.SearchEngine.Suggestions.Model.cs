@@ -46,6 +46,7 @@ namespace Zallavio.SearchEngine.Suggestions
             _suggSource = suggestionsSource;
             _Configuration = configuration;
             numberOfSearchResults = numberOfResults;
+            ConfigSpellChecker();
             FindCorrectElementRecursive(group);
 
             return BuildSuggestedQueryExpression(query);

@@ -82,7 +82,7 @@ namespace Zallavio.SearchEngine.Web.AjaxService
             }
             string sFilename = DictionaryFilenameAttribute.GetAttribute(languageType).Filename;
             if (sFilename != null && sFilename.Length > 0)
-                return Path.Combine(_Configuration.IndexDirectory, "Dictionaries\\" + sFilename);
+                return Path.Combine(_Configuration.IndexDirectory, "Dictionaries", sFilename);
             else
                 return null;
         }
@@ -266,7 +266,7 @@ namespace Zallavio.SearchEngine.Web.AjaxService
             searchAgent.FilterLoadLevel = filterLoadLevel;
             //Create search options
             SearchOptions searchOptions = null;
-            if (contentNames.Length == 0)
+            if (contentNames != null && contentNames.Length == 0)
                 contentNames = null;
             searchOptions = new SearchOptions(locationName, contentNames, securityGroupNames, filterCollection, Zallavio.SearchEngine.Search.SortBy.FromString(sortByString));
 
@@ -304,7 +304,7 @@ namespace Zallavio.SearchEngine.Web.AjaxService
                 SearchSuggestionsModel sugModel = new SearchSuggestionsModel();
                 LanguageType eLang = SearchServiceCore.GetLanguageEnum(language, config2);
                 if (customDictionaryPath != null && customDictionaryPath.Length > 0)
-                    customDictionaryPath = Path.Combine(config2.IndexDirectory, "Dictionaries\\" + customDictionaryPath);
+                    customDictionaryPath = Path.Combine(config2.IndexDirectory, "Dictionaries", customDictionaryPath);
                 SpellingSuggestionSource eSuggestionSource = SearchServiceCore.GetSpellingSuggestionSourceNum(spellingSuggestionSource, config2);
 
                 //client side has spell chequing capacities, so need to pass it spell checked expression for engine:
@@ -402,6 +402,7 @@ namespace Zallavio.SearchEngine.Web.AjaxService
             List<StringAndIDWrapper> lc = null;
             List<StringAndIDWrapper> cc = null;
 
+            string serverPath = ResolveIndexDir(ref indexDirectory, hostingEnvironment, config);
             //Try and get it from cache
             object oLC = cache.GetItem("Zallavio_Search_ContentCategories_" + indexDirectory.ToLower());
             object oCC = cache.GetItem("Zallavio_Search_LocationCategories_" + indexDirectory.ToLower());
@@ -416,7 +417,6 @@ namespace Zallavio.SearchEngine.Web.AjaxService
             {
 
                 //Find path of config
-                string serverPath = ResolveIndexDir(ref indexDirectory, hostingEnvironment, config);
                 Configuration config2 = SearchResultPreviewHelper.GetCachedConfig(cache, serverPath);
 
                 //read location and content categories
