@@ -40,5 +40,7 @@ public class SpellingTests
         Assert.Empty(checker.FindSuggestions("zalavio"));
         checker.SetIncludeUserDictionaryInSuggestions(true);
         Assert.Equal("zallavio", checker.FindSuggestions("zalavio")[0]);
+        File.Delete(dict);
+        File.Delete(user);
     }
 }
