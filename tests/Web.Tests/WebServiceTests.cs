@@ -44,7 +44,7 @@ public class WebServiceFixture : IDisposable
         File.WriteAllText(Path.Combine(Docs, "sub", "plums.txt"), "plums are purple");
         Configuration configuration = new Configuration();
         configuration.IndexDirectory = IndexDir;
-        configuration.WebProxySet = false;
+        configuration.WebProxySet = true;
         DocumentIndex index = new DocumentIndex(configuration);
         index.Import(IndexableSourceRecordFactory.CreateRecord(SourceType.FileSystemDocumentStore, Docs, "", "", "", ""));
         index.AddLocation(LocationCategoryRecord.CreateLocationCategoryRecord("sub", new Uri(Path.Combine(Docs, "sub")).AbsoluteUri + "/"));

@@ -53,7 +53,12 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
             confMan.RetrieveConfiguration(conf);
             if (!conf.WebProxySet)
             {
-                conf.WebProxy = WebRequest.DefaultWebProxy;
+                HttpWebRequest myWebRequest = (HttpWebRequest)WebRequest.Create("http://www.microsoft.com#dummy_to_id_webproxy_object_for_webrequest");                
+                conf.WebProxy = myWebRequest.Proxy;
+                ThreadPool.QueueUserWorkItem(new WaitCallback(delegate(object foo)
+                {                    
+                    myWebRequest.BeginGetResponse(null, null);
+                }));
             }
             CreateNewDocumentIndex();
             sa = new SearchAgent("YOUR-LICENSE-KEY", conf);
