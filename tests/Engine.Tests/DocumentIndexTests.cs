@@ -65,7 +65,7 @@ public class DocumentIndexTests : IDisposable
     {
         Configuration configuration = new Configuration();
         configuration.IndexDirectory = indexDir;
-        configuration.WebProxySet = false;
+        configuration.WebProxySet = true;
         return configuration;
     }
 
@@ -209,6 +209,13 @@ public class DocumentIndexTests : IDisposable
         Assert.Equal("ID", first.UniqueColumn, ignoreCase: true);
         Assert.Equal("1", first.PkValue);
 
+        IndexableSourceRecord withoutUniqueColumn = IndexableSourceRecordFactory.CreateRecord(SourceType.CustomDataSetProvider,
+            typeof(TestDataSetProvider).Assembly.Location, typeof(TestDataSetProvider).FullName, "", "", "");
+        Assert.Equal(105, index.Import(withoutUniqueColumn).Count);
+        IndexableSourceUri byNumber = new IndexableSourceUri(new Uri(Uris(index.GetDocumentsFromIndexableSource(withoutUniqueColumn))[0]));
+        Assert.Equal("", byNumber.UniqueColumn);
+        Assert.Equal("0", byNumber.PkValue);
+
         DataSet sample = new DataSet();
         int finalized = 0;
         index.ImportSampleDataTableColumnsFinalized += delegate { finalized++; };
@@ -223,9 +230,12 @@ public class DocumentIndexTests : IDisposable
         using (TestWebSite site = new TestWebSite())
         {
             DocumentIndex index = Open();
+            List<string> unreadable = new List<string>();
+            index.ReaderExceptionOccurred += (sender, e) => unreadable.Add(e.Uri.AbsoluteUri);
             IndexableSourceRecord record = IndexableSourceRecordFactory.CreateRecord(SourceType.Website, site.Url("index.html"), "", "", "", "");
             index.Import(record);
             Assert.Equal(new[] { site.Url("a.html"), site.Url("b.html"), site.Url("index.html") }, Uris(index.GetIndexedDocuments()));
+            Assert.Equal(new[] { site.Url("gone.html") }, unreadable);
             Assert.DoesNotContain("/private/secret.html", site.Requested);
 
             index.Configuration.RespectsRobotsTXT = false;
@@ -241,6 +251,12 @@ public class DocumentIndexTests : IDisposable
             IndexableSourceRecord missing = IndexableSourceRecordFactory.CreateRecord(SourceType.Website, site.Url("missing.html"), "", "", "", "");
             Assert.Throws<StartUrlCannotBeReadException>(() => index.Import(missing));
         }
+    }
+
+    [Fact]
+    public void ACrawlQueueItemMadeWithoutLinksHasNone()
+    {
+        Assert.Empty(new CrawlQueueItem("http://127.0.0.1/", true, null).Links);
     }
 
     /// <summary>A small web site on 127.0.0.1; its page index.html also links to the same site under the name localhost.</summary>
@@ -260,7 +276,7 @@ public class DocumentIndexTests : IDisposable
             probe.Stop();
             pages["/index.html"] = "<html><head><title>Home</title></head><body>home <a href=\"a.html\">a</a> <a href=\"/private/secret.html\">s</a> <a href=\"http://localhost:" + port + "/other.html\">o</a></body></html>";
             pages["/a.html"] = "<html><head><title>A</title></head><body>page a <a href=\"b.html#top\">b</a> <a href=\"index.html\">home</a></body></html>";
-            pages["/b.html"] = "<html><head><title>B</title></head><body>page b</body></html>";
+            pages["/b.html"] = "<html><head><title>B</title></head><body>page b <a href=\"gone.html\">gone</a></body></html>";
             pages["/private/secret.html"] = "<html><head><title>Secret</title></head><body>secret</body></html>";
             pages["/other.html"] = "<html><body>other</body></html>";
             pages["/robots.txt"] = "User-agent: *\nDisallow: /private/\n";

@@ -67,7 +67,7 @@ public class SearchIndexFixture : IDisposable
     {
         Configuration configuration = new Configuration();
         configuration.IndexDirectory = Path.Combine(Root, "index");
-        configuration.WebProxySet = false;
+        configuration.WebProxySet = true;
         return configuration;
     }
 
@@ -100,7 +100,10 @@ public class SearchTests : IClassFixture<SearchIndexFixture>
     {
         Assert.Equal(new[] { "bear.txt", "fox.txt" }, Found("fox"));
         Assert.Equal(new[] { "fox.txt" }, Found("\"brown fox\""));
+        Assert.Empty(Found("\"quick fox\""));
+        Assert.Equal(new[] { "fox.txt" }, Found("\"jumps over the lazy\""));
         Assert.Equal(new[] { "bread.txt" }, Found("lunch*"));
+        Assert.Equal(new[] { "bear.txt", "bread.txt", "fox.txt" }, Found("qu*"));
     }
 
     [Fact]
@@ -155,6 +158,18 @@ public class SearchTests : IClassFixture<SearchIndexFixture>
         Assert.True(agent.LookUpWordInLexicon("brea", false));
         Assert.False(agent.LookUpWordInLexicon("brea", true));
         Assert.Equal(new ArrayList { 2, 0 }, agent.GetNumberOfResults(new ArrayList { "brown", "(brown" }));
+    }
+
+    [Fact]
+    public void ADirectoryWithoutAnIndexGivesNoResultsAndStaysAsItIs()
+    {
+        Configuration configuration = index.NewConfiguration();
+        configuration.IndexDirectory = Path.Combine(index.Root, "none");
+        SearchAgent none = new SearchAgent("", configuration);
+        Assert.Equal(0, none.Search("fox", null, 1, 10).NumberOfResults);
+        Assert.Null(none.GetDocumentText(index.Uri("animals/fox.txt")));
+        Assert.Empty(none.GetSearchQuerySuggestions("f", 5));
+        Assert.False(Directory.Exists(configuration.IndexDirectory));
     }
 
     [Theory]
