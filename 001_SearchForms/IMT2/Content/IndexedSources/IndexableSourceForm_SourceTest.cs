@@ -50,6 +50,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources
             }
             running = false;
             stopBT.Enabled = false;
+            dataGrid1.AutoResizeColumns();
         }
 
         private void stopBT_Click(object sender, EventArgs e)

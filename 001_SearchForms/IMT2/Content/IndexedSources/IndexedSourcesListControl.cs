@@ -86,6 +86,14 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources
             sourceList.SelectedItems.Clear();
         }
 
+        // the tile's size follows its font, so the list is placed beside it at layout time
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            base.OnLayout(e);
+            sourceList.Bounds = new Rectangle(allItemControl.Right + 12, allItemControl.Top,
+                Math.Max(100, ClientSize.Width - allItemControl.Right - 36), Math.Max(50, ClientSize.Height - allItemControl.Top - 12));
+        }
+
         private void SelectListItem(ListViewItem item)
         {
             sourceList.Focus();
@@ -158,7 +166,6 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.IndexedSources
             // 
             // sourceList
             // 
-            this.sourceList.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.sourceList.Columns.AddRange(new ColumnHeader[] { this.locationColumn, this.typeColumn });
             this.sourceList.FullRowSelect = true;
             this.sourceList.HideSelection = false;
