@@ -84,16 +84,13 @@ public class IndexedSourcesTests : IDisposable
         Assert.Equal(2, table.Rows.Count);
         Assert.True(model.IsUnassignedDocsEmpty());
 
-        ManualResetEvent deleted = new ManualResetEvent(false);
-        string lastMessage = null;
-        model.DeleteSource(source, delegate { }, delegate(string m) { lastMessage = m; if (m == "Source deleted.") deleted.Set(); });
-        Assert.True(deleted.WaitOne(60000), "delete did not finish: " + lastMessage);
+        Delete(source);
         Assert.Single(model.GetIndexedSources());
         Assert.Equal(0, Count(new AllIndexableSourceRecords(), "", 0, 100, out table));
     }
 
     [Fact]
-    public void EditedSourceKeepsItsIdAndIsSavedAndAnAddedDocumentIsUnassigned()
+    public void EditedSourceIsSavedAddedDocumentIsUnassignedAndDeletingAllKeepsIt()
     {
         Import(FolderSource());
         IndexableSourceRecord source = (IndexableSourceRecord)model.GetIndexedSources()[1];
@@ -115,6 +112,21 @@ public class IndexedSourcesTests : IDisposable
         DataTable table;
         Assert.Equal(1, Count(new UnassignedDocuments(), "", 0, 100, out table));
         Assert.Equal(new Uri(extra).AbsoluteUri, table.Rows[0]["URI"]);
+
+        // re-importing the Unassigned documents reads them again; deleting "All" deletes the saved sources only
+        Import(new UnassignedDocuments());
+        Assert.Equal(1, Count(new UnassignedDocuments(), "", 0, 100, out table));
+        Delete(new AllIndexableSourceRecords());
+        Assert.Single(model.GetIndexedSources());
+        Assert.Equal(1, Count(new AllIndexableSourceRecords(), "", 0, 100, out table));
+    }
+
+    void Delete(IndexableSourceRecord source)
+    {
+        ManualResetEvent deleted = new ManualResetEvent(false);
+        string lastMessage = null;
+        model.DeleteSource(source, delegate { }, delegate(string m) { lastMessage = m; if (m == "Source deleted.") deleted.Set(); });
+        Assert.True(deleted.WaitOne(60000), "delete did not finish: " + lastMessage);
     }
 
     // After a configuration save (which AddSourceAction does before every import and test) the model's index
