@@ -59,7 +59,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
             this.verticalMenuBar.AddMenuItem("Indexed Sources", "Indexed Sources", true, new Content.IndexedSources.IndexedSources());
 			this.verticalMenuBar.AddMenuItem("Configuration", "Configuration", false, new Content.Configuration.ConfigurationEditor());
             this.verticalMenuBar.AddMenuItem("Locations", "Locations", false, new Content.Locations2.Locations(), licenseType == LicenseType.Basic);
-            this.verticalMenuBar.AddMenuItem("Contents", "Locations", false, new Content.Contents.ContentsEditor(), licenseType == LicenseType.Basic);
+            this.verticalMenuBar.AddMenuItem("Contents", "Contents", false, new Content.Contents.ContentsEditor(), licenseType == LicenseType.Basic);
             this.verticalMenuBar.AddMenuItem("Security Groups", "Permissions", false, new Content.DocumentSecurityGroups.DocumentSecurityGroups(), licenseType == LicenseType.Basic);
             this.verticalMenuBar.AddMenuItem("Plug-in", "Plugin", false, new Content.Plugin.Plugin());
 			this.verticalMenuBar.AddMenuItem("Search", "Search", false, new Content.Search.Search());
