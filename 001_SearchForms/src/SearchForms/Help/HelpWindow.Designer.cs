@@ -2,6 +2,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.Help
 {
     partial class Help2
     {
+        private LoadingControl loadingControl1;
         private System.Windows.Forms.Label label1;
 
         private System.ComponentModel.IContainer components = null;
