@@ -146,7 +146,7 @@ public class WebServiceTests : IClassFixture<WebServiceFixture>
     [Fact]
     public void TalliesAreWrittenToTheIndexDirectoryWhenTheCacheLetsThemGo()
     {
-        string dir = Path.Combine(f.Root, "tally");
+        string dir = Path.Combine(f.Root, "Tally");
         Directory.CreateDirectory(dir);
         foreach (string file in Directory.GetFiles(f.IndexDir))
             File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));

@@ -44,7 +44,7 @@ namespace Zallavio.SearchEngine.Web
                 return;
 
             //check if the popular searches are already in cache
-            object cachedDictionary = cache.GetItem(popularSearchCacheKey + indexDirectory.ToLower());
+            object cachedDictionary = cache.GetItem(popularSearchCacheKey + indexDirectory);
 
             if (cachedDictionary == null)
             {
@@ -52,7 +52,7 @@ namespace Zallavio.SearchEngine.Web
                 LoadQueryTally(indexDirectory, register);
 
                 //set search list in cache with CacheItemRemoved callback
-                cache.AddItem(popularSearchCacheKey + indexDirectory.ToLower(),
+                cache.AddItem(popularSearchCacheKey + indexDirectory,
                     register, null, DateTime.Now.AddYears(10), TimeSpan.Zero, CacheItemPriority.AboveNormal,
                     new CacheItemRemovedCallback(OnPopularSearchCacheExpire));
             }
@@ -60,7 +60,7 @@ namespace Zallavio.SearchEngine.Web
                 register = cachedDictionary as List<AutoCompletePopularSearchHelper.QueryTally>;
             
             //set timer to cause farm synchronization
-            object synTimerCache = cache.GetItem(popularSearchFarmSynchTimer + indexDirectory.ToLower());
+            object synTimerCache = cache.GetItem(popularSearchFarmSynchTimer + indexDirectory);
             if (synTimerCache == null)
             {
                 //the web.config IPs setting defines the machines involved in the farm synch
@@ -70,7 +70,7 @@ namespace Zallavio.SearchEngine.Web
                         }, null, 1000 * SynchTimer.synchDelaySecs, 1000 * SynchTimer.synchIntervalSecs));
                 else
                     synTimerCache = new SynchTimer(null);
-                cache.AddItem(popularSearchFarmSynchTimer + indexDirectory.ToLower(),
+                cache.AddItem(popularSearchFarmSynchTimer + indexDirectory,
                     synTimerCache, null,
                     DateTime.Now.AddYears(10), TimeSpan.Zero, CacheItemPriority.NotRemovable, null);
             }
@@ -198,7 +198,7 @@ namespace Zallavio.SearchEngine.Web
             {
                 if (IPs != null)
                 {
-                    SynchTimer synchTimer = cache.GetItem(popularSearchFarmSynchTimer + indexDirectory.ToLower()) as SynchTimer;
+                    SynchTimer synchTimer = cache.GetItem(popularSearchFarmSynchTimer + indexDirectory) as SynchTimer;
                     bool sendFullList = (synchTimer.deltaSynchTally++ >= SynchTimer.deltaSynchIterationThreshold);
                     if (sendFullList)
                         synchTimer.deltaSynchTally = 0;
@@ -417,7 +417,7 @@ namespace Zallavio.SearchEngine.Web
 
         private void SetNewCrunchTime(ICache cache, string indexDirectory, DateTime crunchTime)
         {
-            SynchTimer synTimerCache = cache.GetItem(popularSearchFarmSynchTimer + indexDirectory.ToLower()) as SynchTimer;
+            SynchTimer synTimerCache = cache.GetItem(popularSearchFarmSynchTimer + indexDirectory) as SynchTimer;
             if (synTimerCache != null)
             {
                 synTimerCache.lastCrunch = crunchTime;
@@ -428,14 +428,14 @@ namespace Zallavio.SearchEngine.Web
         private void GetDictionary(ICache cache,string indexDirectory)
         {
             //check if the popular searches are already in cache
-            dictionary = cache.GetItem(popularSearchCacheKey + indexDirectory.ToLower()) as List<AutoCompletePopularSearchHelper.QueryTally>;
+            dictionary = cache.GetItem(popularSearchCacheKey + indexDirectory) as List<AutoCompletePopularSearchHelper.QueryTally>;
             if (dictionary == null)
             {
                 dictionary = new List<AutoCompletePopularSearchHelper.QueryTally>();
                 LoadQueryTally(indexDirectory, dictionary);
 
                 //set search list in cache with CacheItemRemoved callback
-                cache.AddItem(popularSearchCacheKey + indexDirectory.ToLower(),
+                cache.AddItem(popularSearchCacheKey + indexDirectory,
                     dictionary, null, DateTime.Now.AddYears(10), TimeSpan.Zero, CacheItemPriority.AboveNormal,
                     new CacheItemRemovedCallback(OnPopularSearchCacheExpire));
             }
@@ -443,7 +443,7 @@ namespace Zallavio.SearchEngine.Web
 
         private void SetDictionary(ICache cache, string indexDirectory, List<AutoCompletePopularSearchHelper.QueryTally> dictionary)
         {
-            cache.AddItem(popularSearchCacheKey + indexDirectory.ToLower(),
+            cache.AddItem(popularSearchCacheKey + indexDirectory,
                 dictionary, null, DateTime.Now.AddYears(10), TimeSpan.Zero, CacheItemPriority.AboveNormal,
                 new CacheItemRemovedCallback(OnPopularSearchCacheExpire));
         }
