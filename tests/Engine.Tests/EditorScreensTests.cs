@@ -169,6 +169,35 @@ public class EditorScreensTests : IDisposable
         Assert.Equal(new[] { "News", "default" }, Names(screen));
     }
 
+    [Fact]
+    public void DeletingAGroupWhoseNameIsBeingEditedLeavesTheNextGroupsName()
+    {
+        using (Form form = new Form())
+        {
+            Locations screen = new Locations { Dock = DockStyle.Fill };
+            form.Controls.Add(screen);
+            form.Show();
+            screen.SetModel(model);
+            CustomBindingList<AttributeView> groups = Field<CustomBindingList<AttributeView>>(screen, "groupList");
+            foreach (string name in new[] { "A", "B" })
+            {
+                AttributeView group = groups.AddNew();
+                group.Name = name;
+                groups.EndNew(groups.IndexOf(group));
+            }
+            Editor editor = Field<Editor>(screen, "editor1");
+            DataGridView grid = (DataGridView)typeof(Editor).GetField("grid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+            grid.CurrentCell = grid.Rows[groups.IndexOf(groups.First(g => g.Name == "A"))].Cells["Name"];
+            Assert.True(grid.BeginEdit(true));
+            editor.rightClickedRecord = groups.First(g => g.Name == "A");
+            typeof(Editor).GetMethod("deleteMenuItem_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { null, EventArgs.Empty });
+            Application.DoEvents();
+        }
+        model.RefreshIndexInstance();
+        Assert.Equal("B", model.GetLocationCategoryRecord("B")?.Name);
+        Assert.Null(model.GetLocationCategoryRecord("A"));
+    }
+
     string[] Names(Locations screen)
     {
         return screen.WrapList().Select(v => v.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray();

@@ -60,6 +60,33 @@ public class IndexManagerTests : IDisposable
     }
 
     [Fact]
+    public void WithNoIndexSourcesAsksForOneAndAtTrialTheProItemsShowTheProOnlyPanel()
+    {
+        string dir = Path.Combine(root, "trial");
+        Directory.CreateDirectory(dir);
+        using (new Answer("OK"))
+        using (MainForm form = new MainForm())
+        {
+            form.Show();
+            SplitContainer split = Field<SplitContainer>(form, "sc_mainSplitContainer");
+            Assert.True(Field<Control>(split.Panel2.Controls[0], "pleaseSelect").Visible);
+            Assert.False(Field<Control>(split.Panel2.Controls[0], "optionsPanel1").Visible);
+
+            form.presetIndexDir = dir;
+            List<string> proOnly = new List<string>();
+            foreach (TabLeftItem item in Field<List<TabLeftItem>>(Field<VerticalMenuBar>(form, "verticalMenuBar"), "menuItems").Where(i => i.Label != "Help")) // Help hands its address to the browser
+            {
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
+                if (split.Panel2.Controls[0] is ProOnlyUserControl)
+                    proOnly.Add(item.Label);
+                else
+                    Assert.Same(item.ContentControl, split.Panel2.Controls[0]);
+            }
+            Assert.Equal(new[] { "Locations", "Contents", "Security Groups", "Windows Service" }, proOnly);
+        }
+    }
+
+    [Fact]
     public void LockedIndexShowsItsUnlockPanelAndOpensAfterUnlock()
     {
         string dir = Path.Combine(root, "locked");

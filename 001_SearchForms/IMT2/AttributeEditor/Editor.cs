@@ -225,6 +225,8 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.AttributeEditor
 
         private void deleteMenuItem_Click(object sender, EventArgs e)
         {
+            if (grid.IsCurrentCellInEditMode && !grid.EndEdit())
+                grid.CancelEdit();
             if (rightClickedRecord != null && DeleteAttributeRequested != null)
                 DeleteAttributeRequested(this, EventArgs.Empty);
             rightClickedRecord = null;

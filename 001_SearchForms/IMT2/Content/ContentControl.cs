@@ -21,7 +21,7 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content
 
         public virtual void Activate()
         {
-            if (ControlNeedsToUpdateSelf())
+            if (model == null || ControlNeedsToUpdateSelf())
                 RefreshView();
         }
 

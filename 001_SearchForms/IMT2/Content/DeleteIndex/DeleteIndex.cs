@@ -43,10 +43,10 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2.Content.DeleteIndex
             this.label1.Font = new Font("Segoe UI", 10F);
             this.label1.Location = new Point(3, 11);
             this.label1.Size = new Size(515, 60);
-            this.label1.Text = "Deletes every indexed document of this index. Its sources stay listed, so they can be re-imported.";
+            this.label1.Text = "Deletes every indexed document of this index. Its sources stay listed, so they can be re-imported, unless the configuration is deleted too.";
             this.cb_deleteConfiguration.AutoSize = true;
             this.cb_deleteConfiguration.Location = new Point(7, 80);
-            this.cb_deleteConfiguration.Text = "Also delete the configuration (settings, locations, contents and security groups)";
+            this.cb_deleteConfiguration.Text = "Also delete the configuration (settings, sources, locations, contents, security groups and stop words)";
             this.bt_delete.Location = new Point(7, 110);
             this.bt_delete.Size = new Size(110, 26);
             this.bt_delete.Text = "&Delete Index";

@@ -58,14 +58,14 @@ namespace Zallavio.SearchEngine.Web.Design.IMT2
 
             this.verticalMenuBar.AddMenuItem("Indexed Sources", "Indexed Sources", true, new Content.IndexedSources.IndexedSources());
 			this.verticalMenuBar.AddMenuItem("Configuration", "Configuration", false, new Content.Configuration.ConfigurationEditor());
-            this.verticalMenuBar.AddMenuItem("Locations", "Locations", false, new Content.Locations2.Locations(), licenseType == LicenseType.Basic);
-            this.verticalMenuBar.AddMenuItem("Contents", "Contents", false, new Content.Contents.ContentsEditor(), licenseType == LicenseType.Basic);
-            this.verticalMenuBar.AddMenuItem("Security Groups", "Permissions", false, new Content.DocumentSecurityGroups.DocumentSecurityGroups(), licenseType == LicenseType.Basic);
+            this.verticalMenuBar.AddMenuItem("Locations", "Locations", false, new Content.Locations2.Locations(), licenseType != LicenseType.Basic);
+            this.verticalMenuBar.AddMenuItem("Contents", "Contents", false, new Content.Contents.ContentsEditor(), licenseType != LicenseType.Basic);
+            this.verticalMenuBar.AddMenuItem("Security Groups", "Permissions", false, new Content.DocumentSecurityGroups.DocumentSecurityGroups(), licenseType != LicenseType.Basic);
             this.verticalMenuBar.AddMenuItem("Plug-in", "Plugin", false, new Content.Plugin.Plugin());
 			this.verticalMenuBar.AddMenuItem("Search", "Search", false, new Content.Search.Search());
             this.verticalMenuBar.AddMenuItem("Optimize", "Optimize", false, new Content.Optimize.Optimizer());
             this.verticalMenuBar.AddMenuItem("Publish", "Publish", false, new Content.Publish.Publisher());
-            this.verticalMenuBar.AddMenuItem("Windows Service", "Service", false, new Content.WindowsService.WindowsService(), licenseType == LicenseType.Basic);
+            this.verticalMenuBar.AddMenuItem("Windows Service", "Service", false, new Content.WindowsService.WindowsService(), licenseType != LicenseType.Basic);
 			this.verticalMenuBar.AddMenuItem("Delete Index", "Delete", false, new Content.DeleteIndex.DeleteIndex());
 			this.verticalMenuBar.AddMenuItem("Logs", "Logs", false, new Content.Logs.LogViewer());
             this.verticalMenuBar.AddMenuItem("Help", "Help", false, new Content.Help.Help2());
