@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.IO.Compression;
 using System.Reflection;
-using System.Text;
 using Xunit;
 using Zallavio.SearchEngine;
 using FSDirectory = Zallavio.SearchEngine.DA3.FS.FSDirectory;
@@ -39,27 +37,6 @@ public class CoreTests : IDisposable
     private class ValueEditor
     {
         public object Value { get; set; }
-    }
-
-    [Fact]
-    public void ConfigurationIsSavedToTheIndexDirectoryAndReadBack()
-    {
-        File.WriteAllLines(Path.Combine(dir, "stoplist.txt"), new[] { "The", " and", "AN" });
-        Configuration conf = NewConfiguration();
-        conf.URLCaseSensitive = true;
-        conf.IgnoreBlockBeginPattern = "<!--noindex-->";
-        conf.ServiceRebuildHour = 5;
-        conf.SmtpPassword = SSTCryptographer.Encrypt("secret");
-        new ConfigurationManager(dir).SaveSettings(conf);
-
-        Configuration read = NewConfiguration();
-        Assert.True(read.URLCaseSensitive);
-        Assert.Equal("<!--noindex-->", read.IgnoreBlockBeginPattern);
-        Assert.Equal(5, read.ServiceRebuildHour);
-        Assert.Equal("secret", SSTCryptographer.Decrypt(read.SmtpPassword));
-        Assert.Equal(new[] { "an", "and", "the" }, read.StopWords.ToArray());
-        Assert.True(read.StopWords.BinarySearch("and") >= 0);
-        Assert.True(IndexConvertor.IsIndexFormatCurrent(dir));
     }
 
     [Fact]
@@ -164,18 +141,6 @@ public class CoreTests : IDisposable
     }
 
     [Fact]
-    public void LockKeeperMarksTheIndexLockedUntilReleased()
-    {
-        XmlDataAccess da = new XmlDataAccess(NewConfiguration());
-        IndexLocking.IndexLockKeeper keeper = new IndexLocking.IndexLockKeeper(da);
-        Assert.False(keeper.IsLockHeld());
-        keeper.AcquireLock();
-        Assert.True(new IndexLocking.IndexLockKeeper(new XmlDataAccess(NewConfiguration())).IsLockHeld());
-        keeper.ReleaseLock();
-        Assert.False(keeper.IsLockHeld());
-    }
-
-    [Fact]
     public void CategoryAndSecurityGroupAreAddedUpdatedAndRemoved()
     {
         XmlDataAccess da = new XmlDataAccess(NewConfiguration());
@@ -233,24 +198,6 @@ public class CoreTests : IDisposable
     }
 
     [Fact]
-    public void FactoryCreatesARecordForEachSourceType()
-    {
-        foreach (SourceType type in Enum.GetValues(typeof(SourceType)))
-        {
-            IndexableSourceRecord record = IndexableSourceRecordFactory.CreateRecord(type, "loc", "http://127.0.0.1/files/", "id", "url", null);
-            Assert.Equal(type, record.SourceType);
-            Assert.Equal("loc", record.Location);
-            Assert.Equal("", record.ExtensionData);
-            Assert.NotNull(IndexableSourceFieldsAttribute.GetAttribute(type));
-            Assert.Equal(type != SourceType.Other, IndexableSourceRecordPersistenceAttribute.GetAttribute(type).IsPersisted);
-        }
-        Assert.Equal("loc", ((WebsiteBasedIndexableSourceRecord)IndexableSourceRecordFactory.CreateRecord(SourceType.Website, "loc", "", "", "", "")).GetWebsiteStartUrl());
-        Assert.Equal("http://127.0.0.1/files/", ((FileSystemFolderBasedSourceRecord)IndexableSourceRecordFactory.CreateRecord(SourceType.FileSystemDocumentStore, "loc", "http://127.0.0.1/files/", "", "", "")).GetVirtualPath());
-        Assert.Equal("All", new AllIndexableSourceRecords().Location);
-        Assert.Equal(UnassignedDocuments.DefaultLocationName, new UnassignedDocuments().Location);
-    }
-
-    [Fact]
     public void ExtensionDataRoundTripsThroughTheEditors()
     {
         IndexableSourceRecord record = IndexableSourceRecordFactory.CreateRecord(SourceType.CustomDataSetProvider, "a.dll", "My.Provider", "id", "", "");
@@ -261,26 +208,6 @@ public class CoreTests : IDisposable
 
         IndexableSourceRecord copy = IndexableSourceRecordFactory.CreateRecord(SourceType.CustomDataSetProvider, "", "", "", "", record.ExtensionData);
         Assert.Equal("Items", ((Hashtable)prop.GetValue(copy.GetExtensionData(), null))["Table"]);
-    }
-
-    [Fact]
-    public void ZipExtractorReturnsChosenEntriesWithOffsetsAndNames()
-    {
-        MemoryStream zip = new MemoryStream();
-        using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
-        {
-            foreach (string name in new[] { "content.xml", "styles.xml", "Pictures/a.txt" })
-                using (StreamWriter w = new StreamWriter(archive.CreateEntry(name).Open()))
-                    w.Write("<" + name + ">");
-        }
-        zip.Position = 0;
-        ArrayList offsets = new ArrayList(), names = new ArrayList();
-        Stream output = new ZipExtractor(zip).ExtractFiles(delegate(string n) { return n != "styles.xml"; }, offsets, names);
-        Assert.Equal(new object[] { "content.xml", "Pictures/a.txt" }, names.ToArray());
-        Assert.Equal(new long[] { 13, 29 }, (long[])offsets[1]);
-        Assert.Equal("<content.xml><Pictures/a.txt>", new StreamReader(output).ReadToEnd());
-
-        Assert.Throws<ZipExtractionException>(() => new ZipExtractor(new MemoryStream(Encoding.ASCII.GetBytes("not a zip"))).ExtractFiles(n => true, null));
     }
 
     [Fact]

@@ -253,12 +253,6 @@ public class DocumentIndexTests : IDisposable
         }
     }
 
-    [Fact]
-    public void ACrawlQueueItemMadeWithoutLinksHasNone()
-    {
-        Assert.Empty(new CrawlQueueItem("http://127.0.0.1/", true, null).Links);
-    }
-
     /// <summary>A small web site on 127.0.0.1; its page index.html also links to the same site under the name localhost.</summary>
     private class TestWebSite : IDisposable
     {

@@ -1,3 +1,8 @@
+// STAND-IN for the maker's separate RapidSpell spell-checker library (ZallavioS.RapidSpell.RapidSpellChecker), which
+// no package registry serves. The web service's SearchSuggestionsModel checks the words of a query with it: this
+// class of the same name and namespace checks them against word lists (the index's Dictionaries files, one word a
+// line) and suggests the nearest listed words. 003_Web compiles it from here.
+
 using System;
 using System.Collections;
 using System.Collections.Generic;
