@@ -118,6 +118,17 @@ public class DocumentIndexTests : IDisposable
     }
 
     [Fact]
+    public void ImportsAFolderFromDiskUnderItsVirtualPath()
+    {
+        DocumentIndex index = Open();
+        IndexableSourceRecord record = IndexableSourceRecordFactory.CreateRecord(SourceType.FileSystemDocumentStore, folder, "http://docs.example/files/", "", "", "");
+        Assert.Equal(3, index.Import(record).Count);
+        Assert.Equal(new[] { "http://docs.example/files/apples.txt", "http://docs.example/files/pears.txt", "http://docs.example/files/sub/plums.txt" }, Uris(index.GetIndexedDocuments()));
+        Assert.Equal("http://docs.example/files/sub/plums.txt", Assert.Single(new Zallavio.SearchEngine.Search.SearchAgent("", NewConfiguration()).Search("plums", null, 1, 10)).UriString);
+        Assert.Empty(index.Import(record));
+    }
+
+    [Fact]
     public void RemovesADocumentAndASourceAndKeepsAddedDocumentsUnassigned()
     {
         DocumentIndex index = Open();

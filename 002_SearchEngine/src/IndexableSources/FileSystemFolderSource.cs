@@ -7,7 +7,7 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
 {
     /// <summary>
     /// The documents in a folder (the Location) and its sub folders, each named by the virtual path (the URL the folder
-    /// is published at) followed by its path in the folder; by its file: URI when there is no virtual path.
+    /// is published at) followed by its path in the folder; by its file: URI when there is no virtual path. Each is read from its file.
     /// </summary>
     internal class FileSystemFolderSource : LinkBasedSource
     {
@@ -34,7 +34,7 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
                         names[i] = Uri.EscapeDataString(names[i]);
                     uri = virtualPath.TrimEnd('/') + "/" + string.Join("/", names);
                 }
-                if (!handler(new Document(index.GetImportRecord(uri, record.ID), configuration)))
+                if (!handler(new Document(index.GetImportRecord(uri, record.ID), configuration) { ReadUri = new Uri(file) }))
                     break;
             }
         }

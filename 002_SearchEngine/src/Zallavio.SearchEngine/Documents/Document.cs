@@ -21,6 +21,8 @@ namespace Zallavio.SearchEngine.Documents
         private Reader reader;
         internal DocumentText docText;
         private int numberOfOccurrencesIndexed;
+        /// <summary>Where the document is read from when its URI only names it (a folder's file under a virtual path); else null.</summary>
+        internal Uri ReadUri;
 
         public Document(string url, Configuration configuration)
             : this(new DocumentRecord(url), configuration)
@@ -46,11 +48,11 @@ namespace Zallavio.SearchEngine.Documents
         }
 
         /// <summary>
-        /// The URI the server answered from, after any redirects; null until the document is read.
+        /// The URI the server answered from, after any redirects; null until the document is read, and when read from its ReadUri.
         /// </summary>
         public Uri LastResponseUri
         {
-            get { return reader.LastResponseUri; }
+            get { return ReadUri == null ? reader.LastResponseUri : null; }
         }
 
         public int DocumentId
@@ -118,7 +120,7 @@ namespace Zallavio.SearchEngine.Documents
 
         internal void LoadResponseStream()
         {
-            stream = reader.GetStream(Uri);
+            stream = reader.GetStream(ReadUri ?? Uri);
         }
 
         internal void CloseResponseStream()
