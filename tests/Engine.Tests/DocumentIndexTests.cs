@@ -236,6 +236,13 @@ public class DocumentIndexTests : IDisposable
     }
 
     [Fact]
+    public void ADatabaseThatCannotBeReachedEndsTheImportWithAReaderException()
+    {
+        IndexableSourceRecord record = IndexableSourceRecordFactory.CreateRecord(SourceType.MSSQL_DB, "Server=127.0.0.1,1;Connect Timeout=2", "SELECT 1", "", "", "");
+        Assert.Throws<ReaderException>(() => Open().Import(record));
+    }
+
+    [Fact]
     public void CrawlsAWebsiteFollowingLinksOnTheSameHostAndHonouringRobotsTxt()
     {
         using (TestWebSite site = new TestWebSite())

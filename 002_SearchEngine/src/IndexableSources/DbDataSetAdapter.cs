@@ -1,5 +1,6 @@
 using System.Data;
 using System.Data.Common;
+using Zallavio.SearchEngine.Documents;
 
 namespace Zallavio.SearchEngine.Index.IndexableSources
 {
@@ -29,7 +30,14 @@ namespace Zallavio.SearchEngine.Index.IndexableSources
                 DbDataAdapter adapter = factory.CreateDataAdapter();
                 adapter.SelectCommand = command;
                 DataSet dataSet = new DataSet();
-                adapter.Fill(dataSet, start, count, "Table");
+                try
+                {
+                    adapter.Fill(dataSet, start, count, "Table");
+                }
+                catch (DbException e)
+                {
+                    throw new ReaderException("Cannot read the database: " + e.Message, e);
+                }
                 return dataSet;
             }
         }
